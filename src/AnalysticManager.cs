@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Analytics;
 
 public enum  AnalysticCategory
 {
@@ -10,7 +9,15 @@ public enum  AnalysticCategory
 	GiftcodeInput,
 	NewVersionDownload,
 	NewVersionUpdate,
-	PurchaseInfo
+	PurchaseInfo,
+	BuyCannon,
+	Play,
+	Etc,
+	Dialog,
+	Transaction,
+	Rate,
+	Online,
+	ResultGame
 }
 
 

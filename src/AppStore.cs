@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Store page links.

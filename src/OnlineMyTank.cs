@@ -24,7 +24,7 @@ public class OnlineMyTank : MyTank
     {
         base.Start();
         float speed = tankDataModel.speed;
-        int heart = tankDataModel.heart;
+        byte heart = tankDataModel.heart;
         byte cannonTypeByte = NetworkUtils.CannonTypeToByte(tankDataModel.cannon);
 
         // This record is added to TankOnline.TankList below, so the same object is shared with the
@@ -117,7 +117,7 @@ public class OnlineMyTank : MyTank
             if(this.cannonType != firedCannon)
             {
                 this.cannonType = firedCannon;
-                this.cannonData = allCannonData[this.cannonType.ToString()];
+                this.cannonData = Tank3D.allCannonData[this.cannonType.ToString()];
             }
 
             this.Fire(new Vector3(firedData.xFireDirect, 0, firedData.zFireDirect), true, new Vector3(firedData.xFireDirect, 0, firedData.zFireDirect), TankOnline.instance.myId);

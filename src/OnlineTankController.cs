@@ -49,7 +49,7 @@ public class OnlineTankController : BaseTank
             if (this.cannonType != firedCannon)
             {
                 this.cannonType = firedCannon;
-                this.cannonData = allCannonData[this.cannonType.ToString()];
+                this.cannonData = Tank3D.allCannonData[this.cannonType.ToString()];
                 // delayItTank is reset here as well, so the new cannon fires on its own delay.
                 this.cannonData.delayItTank = this.cannonData.delay;
             }

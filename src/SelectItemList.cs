@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Common.Utils;
-using Common.Define;
 
 /// <summary>
 /// Pre-level picker: each owned special weapon gets a card in this list and a twin card under

@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// One online map of OnlineMapList.
+/// </summary>
+[Serializable]
+public class MapDataModel
+{
+}

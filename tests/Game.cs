@@ -1,0 +1,193 @@
+// Test helpers: start the game as the program does (the example's scenes, the init scene first),
+// find what is on screen, step frames, and a bare TCP end the game's client can talk to.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+	public static readonly List<string> Log = new List<string>();
+	// A loopback port nothing listens on: the backend when a test starts no server.
+	public static readonly string DeadBackend = "http://127.0.0.1:" + FreePort() + "/";
+
+	/// <summary>
+	/// Reset engine and empty prefs, the example's scenes, setup (prefs as the menu would leave
+	/// them), the init scene (which loads the menu), then the given scene.
+	/// </summary>
+	public static void Start(string scene = "menu", Action setup = null, string backend = null)
+	{
+		EngineHost.Reset();
+		Log.Clear();
+		EngineHost.Log = (s) => { lock (Log) Log.Add(s); };
+		Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+		Environment.SetEnvironmentVariable("WWW_REWRITE", "https://backend.example/=" + (backend ?? DeadBackend));
+		Tank3D.oppTank.Clear();
+		Tank3D.myTank = Tank3D.saveMyTank = null;
+		Tank3D.currentCommand = null;
+		Tank3D.isPause = Tank3D.isOnlinePlaying = false;
+		Tank3D.isVibrate = true;
+		TankNetworkManager.FLAG = GameNetworkListener.otherFlag = 0;
+		Scenes.Register();
+		if (setup != null) setup();
+		EngineHost.LoadScene("init");
+		EngineHost.Run(0.5f);
+		if (scene != "menu")
+		{
+			EngineHost.LoadScene(scene);
+			EngineHost.Step();
+		}
+	}
+
+	/// <summary>
+	/// The player quits (Unity saves the prefs then) and starts the game again: the new process
+	/// reads the prefs file at first use.
+	/// </summary>
+	public static void Restart()
+	{
+		string file = Path.GetTempFileName();
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
+		PlayerPrefs.Save();
+		Start("menu", () => {
+			typeof(PlayerPrefs).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+			PlayerPrefs.HasKey("");
+			Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", null);
+			File.Delete(file);
+		});
+	}
+
+	public static T Find<T>() where T : Component
+	{
+		return All<T>().FirstOrDefault();
+	}
+
+	public static List<T> All<T>() where T : Component
+	{
+		return EngineHost.SceneObjects.SelectMany(g => g.GetComponents<T>()).ToList();
+	}
+
+	public static bool Shown(Component c)
+	{
+		return c != null && c.gameObject.activeInHierarchy;
+	}
+
+	public static bool Shown(GameObject g)
+	{
+		return g != null && g.activeInHierarchy;
+	}
+
+	public static bool Logged(string part)
+	{
+		lock (Log) return Log.Any(l => l.Contains(part));
+	}
+
+	/// <summary>Steps frames until done or the game time runs out; true when done.</summary>
+	public static bool Until(Func<bool> done, float seconds = 5f)
+	{
+		for (int i = 0; i < seconds / EngineHost.FrameTime; i++)
+		{
+			if (done()) return true;
+			EngineHost.Step();
+		}
+		return done();
+	}
+
+	/// <summary>Steps frames until done, for a real socket: bounded by wall time.</summary>
+	public static bool Wait(Func<bool> done, double seconds = 5)
+	{
+		Stopwatch w = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (w.Elapsed.TotalSeconds > seconds) return false;
+			EngineHost.Step();
+		}
+		return true;
+	}
+
+	/// <summary>A finger's tap at a screen point (the camera looks straight down: x, z).</summary>
+	public static void Tap(float x, float z)
+	{
+		Input.HostTouch(0, new Vector2(x, z), TouchPhase.Began);
+		EngineHost.Step();
+		Input.HostTouch(0, new Vector2(x, z), TouchPhase.Ended);
+		EngineHost.Step();
+	}
+
+	public static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+}
+
+/// <summary>
+/// The far end of the game's TCP client: accepts it, reads and writes framed packets
+/// (2-byte little-endian length, then [flag][struct bytes]).
+/// </summary>
+public sealed class Peer : IDisposable
+{
+	readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+	TcpClient client;
+	public readonly int Port;
+
+	public Peer()
+	{
+		listener.Start();
+		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+	}
+
+	void Accept()
+	{
+		if (client != null) return;
+		var task = listener.AcceptTcpClientAsync();
+		Assert.True(Game.Wait(() => task.IsCompleted), "the game did not connect");
+		client = task.Result;
+	}
+
+	public void Send<T>(ResponseType flag, T body) where T : struct
+	{
+		Accept();
+		byte[] p = NetworkUtils.StructureToByteArray((byte)flag, body);
+		client.GetStream().Write(new[] { (byte)p.Length, (byte)(p.Length >> 8) }.Concat(p).ToArray());
+	}
+
+	/// <summary>Steps frames until the game sends a packet with this flag; returns its body.</summary>
+	public T Receive<T>(RequestType flag) where T : struct
+	{
+		Accept();
+		while (true)
+		{
+			Assert.True(Game.Wait(() => client.Available >= 2), "no " + flag + " packet");
+			byte[] head = new byte[2];
+			GBTcpClient.Read(client.GetStream(), head);
+			byte[] p = new byte[head[0] | head[1] << 8];
+			GBTcpClient.Read(client.GetStream(), p);
+			if (p[0] == (byte)flag) return NetworkUtils.ByteArrayToStructure<T>(p);
+		}
+	}
+
+	/// <summary>The server's part of the handshake: challenge, then accept.</summary>
+	public void Validate(uint id)
+	{
+		Send(ResponseType.S_VALIDATE_IN, new S_VALIDATE_IN { playerid = id, code = 5 });
+		Receive<S_VALIDATE_OUT>(RequestType.S_VALIDATE_OUT);
+		Send(ResponseType.S_VALIDATE_OK_IN, new S_VALIDATE_OK_IN { result = 1 });
+	}
+
+	public void Dispose()
+	{
+		if (client != null) client.Close();
+		listener.Stop();
+	}
+}
