@@ -2,9 +2,11 @@
 // then plays typed commands (one a line) on the running game: a player's taps, keys and presses.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,7 +40,7 @@ public static class Program
 			switch (w[0])
 			{
 			case "show": Show(); return;
-			case "wait": EngineHost.Run(F(w[1])); return;
+			case "wait": Wait(F(w[1])); return;
 			case "press": Press(w); break;
 			case "type": Find(w[1]).GetComponent<InputField>().text = string.Join(" ", w.Skip(2)); break;
 			case "key": Input.HostKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
@@ -73,6 +75,21 @@ public static class Program
 		}
 		for (int i = 0; i < FRAMES; i++)
 			EngineHost.Step();
+	}
+
+	// Runs the game for seconds at its own pace (frames kept in step with the clock), so that
+	// answers from the network come in as they would while a player waits.
+	static void Wait(float seconds)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		int frames = (int)Math.Ceiling(seconds / EngineHost.FrameTime - 1e-4);
+		for (int i = 1; i <= frames; i++)
+		{
+			EngineHost.Step();
+			int ahead = (int)(i * EngineHost.FrameTime * 1000 - clock.ElapsedMilliseconds);
+			if (ahead > 0)
+				Thread.Sleep(ahead);
+		}
 	}
 
 	static float F(string s)
@@ -135,44 +152,73 @@ public static class Program
 		throw new ArgumentException("no method " + w[2] + " on " + w[1] + " or its parents");
 	}
 
+	// the game's own components, not its singletons (kept managers) or text translators
+	static bool Pressable(Type t)
+	{
+		if (t.Assembly != typeof(GameIniter).Assembly || typeof(Localization).IsAssignableFrom(t))
+			return false;
+		for (; t != null; t = t.BaseType)
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(MonoSingleton<>))
+				return false;
+		return true;
+	}
+
+	static string XZ(Transform t)
+	{
+		return t.position.x.ToString("0.#", CultureInfo.InvariantCulture) + " " + t.position.z.ToString("0.#", CultureInfo.InvariantCulture);
+	}
+
 	static string Path(Component c)
 	{
+		string path = c.name;
 		Transform p = c.transform.parent;
-		return (p != null ? p.name + "/" : "") + c.name;
+		for (int i = 0; i < 2 && p != null; i++, p = p.parent)
+			path = p.name + "/" + path;
+		return path;
 	}
 
 	// What the player sees: the scene, open dialogs, the objects to press, every shown text and
 	// control, the tanks on the field, and the online state.
 	public static void Show()
 	{
-		Assembly game = typeof(GameIniter).Assembly;
 		List<GameObject> all = Active().ToList();
 		EngineHost.Log("scene: " + Application.loadedLevelName);
 		EngineHost.Log("dialogs: " + string.Join(", ", all.Where(g => g.name.Contains("Dialog") || g.name.EndsWith("Screen")).Select(g => g.name)));
-		var names = all.Where(g => g.GetComponentInParent<PathologicalGames.SpawnPool>() == null && g.GetComponents<MonoBehaviour>().Any(c => c.GetType().Assembly == game))
+		var names = all.Where(g => g.GetComponentInParent<PathologicalGames.SpawnPool>() == null && g.GetComponents<MonoBehaviour>().Any(c => Pressable(c.GetType())))
 			.GroupBy(g => g.name).Select(x => x.Count() > 1 ? x.Key + "#1.." + x.Count() : x.Key);
 		EngineHost.Log("objects: " + string.Join(", ", names));
+		List<string> lines = new List<string>();
+		Action<string> Log = lines.Add;
 		foreach (GameObject g in all)
 		{
 			Text text = g.GetComponent<Text>();
-			if (text != null) EngineHost.Log("text " + Path(text) + ": " + text.text);
+			if (text != null) Log("text " + Path(text) + ": " + text.text);
 			Image image = g.GetComponent<Image>();
-			if (image != null && image.sprite != null) EngineHost.Log("image " + Path(image) + ": " + image.sprite.name);
+			if (image != null && image.sprite != null) Log("image " + Path(image) + ": " + image.sprite.name);
 			Slider slider = g.GetComponent<Slider>();
-			if (slider != null) EngineHost.Log("slider " + Path(slider) + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+			if (slider != null) Log("slider " + Path(slider) + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
 			Toggle toggle = g.GetComponent<Toggle>();
-			if (toggle != null) EngineHost.Log("toggle " + Path(toggle) + ": " + toggle.isOn);
+			if (toggle != null) Log("toggle " + Path(toggle) + ": " + toggle.isOn);
 			InputField input = g.GetComponent<InputField>();
-			if (input != null) EngineHost.Log("input " + Path(input) + ": " + input.text);
+			if (input != null) Log("input " + Path(input) + ": " + input.text);
 			Button button = g.GetComponent<Button>();
-			if (button != null && (!button.enabled || !button.interactable)) EngineHost.Log("button " + Path(button) + ": off");
+			if (button != null && (!button.enabled || !button.interactable)) Log("button " + Path(button) + ": off");
 			BattleList pager = g.GetComponent<BattleList>();
-			if (pager != null) EngineHost.Log("pager " + Path(pager) + ": page " + pager.CurrentPage + " x " + pager.transform.localPosition.x.ToString("0", CultureInfo.InvariantCulture));
+			if (pager != null) Log("pager " + Path(pager) + ": page " + pager.CurrentPage + " x " + pager.transform.localPosition.x.ToString("0", CultureInfo.InvariantCulture));
+			BaseCannon shell = g.GetComponent<BaseCannon>();
+			if (shell != null) Log("shell " + shell.cannonType + " at " + XZ(shell.transform));
 			TerrainController terrain = g.GetComponent<TerrainController>();
-			if (terrain != null) EngineHost.Log("terrain: " + string.Join(", ", all.Where(c => c.transform.parent == g.transform).Select(c => c.name)));
+			if (terrain != null) Log("terrain: " + string.Join(", ", all.Where(c => c.transform.parent == g.transform).Select(c => c.name)));
 			BaseTank tank = g.GetComponent<BaseTank>();
-			if (tank != null) EngineHost.Log("tank " + g.name + " (" + tank.GetType().Name + ") at " + tank.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture)
-				+ " " + tank.transform.position.z.ToString("0.#", CultureInfo.InvariantCulture) + " heart " + tank.heart + " cannon " + tank.GetCannonType());
+			if (tank != null) Log("tank " + g.name + " (" + tank.GetType().Name + ") at " + XZ(tank.transform) + " heart " + tank.heart + " cannon " + tank.GetCannonType());
+		}
+		// repeated lines (a list of like items) are shown once with their count
+		for (int i = 0; i < lines.Count; )
+		{
+			int n = 1;
+			while (i + n < lines.Count && lines[i + n] == lines[i]) n++;
+			EngineHost.Log(lines[i] + (n > 1 ? " (x" + n + ")" : ""));
+			i += n;
 		}
 		TankOnline online = TankOnline.instance;
 		if (online != null)

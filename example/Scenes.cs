@@ -235,7 +235,7 @@ public static class Scenes
 		Card<HeavenFlyCannonItem>(cards, MissionType.WORLD_WAR, 1);
 		Card<TrapCannonItem>(cards, MissionType.MODERN_WAR, 1);
 		Card<LaserCannonItem>(cards, MissionType.COLD_WAR, 1);
-		Fill(Add<EnergyShieldItem>("EnergyShieldItem", cards));
+		Card(Add<EnergyShieldItem>("EnergyShieldItem", cards));
 		Fill(Add<ExtraHealthItem>("ExtraHealthItem", cards));
 		Fill(Add<IncreasingSpeedItem>("IncreasingSpeedItem", cards));
 		Add<InventoryDialog>("InventoryDialog", weapons.transform);
@@ -259,6 +259,14 @@ public static class Scenes
 		T card = Add<T>(typeof(T).Name, parent);
 		card.unlockAtMission = mission;
 		card.unlockAtLevel = level;
+		Card(card);
+	}
+
+	// the "required" text shows on the locked side of a weapon card
+	static void Card(BaseShopItem card)
+	{
+		card.locked = Obj("locked", card.transform, false);
+		card.requiredText = Add<Text>("requiredText", card.locked.transform);
 		Fill(card);
 	}
 
@@ -299,6 +307,8 @@ public static class Scenes
 		model.purchaseButton.gameObject.AddComponent<Button>();
 		model.purchaseButton.gameObject.AddComponent<RectTransform>();
 		model.purchaseButton.purchaseScreen = shop.purchaseScreen;
+		model.purchaseButton.goldValue = Add<Text>("goldValue", (model.purchaseButton.byGold = Obj("byGold", model.purchaseButton.transform)).transform);
+		model.purchaseButton.dollarValue = Add<Text>("dollarValue", (model.purchaseButton.byDollar = Obj("byDollar", model.purchaseButton.transform)).transform);
 		Fill(model.purchaseButton);
 		shop.model = Fill(model);
 		Fill(shop);
@@ -359,6 +369,16 @@ public static class Scenes
 		JoystickController joy = Add<JoystickController>("JoystickController", null);
 		joy.joystick = Add<EasyJoystick>("joystick", joy.transform);
 
+		if (online)
+		{
+			Ground(Obj("Map", null).transform);
+			Add<GameNetworkListener>("GameNetworkListener", null).tankPrefab = remoteTank;
+		}
+		else
+			Fill(Add<TerrainController>("TerrainController", null));
+		// the player's tank starts before the HUD's countdown does
+		PlayerTank(online ? typeof(OnlineMyTank) : typeof(MyTank), new TankDataList().tankList[0], null);
+
 		HUDController hud = Add<HUDController>("HUDController", null);
 		Transform h = hud.transform;
 		hud.optionDialog = Options(h).gameObject;
@@ -383,21 +403,15 @@ public static class Scenes
 		lost.isLost = true;
 		hud.lostDialog = Fill(lost).gameObject;
 		Fill(hud);
+		hud.heart.text = "0";
 		hud.shieldSlot.gameObject.SetActive(false);
-
-		if (!online)
+		if (online)
 		{
-			Fill(Add<TerrainController>("TerrainController", null));
-			PlayerTank(typeof(MyTank), new TankDataList().tankList[0], null);
-			return;
+			Fill(Add<ChatFeature>("ChatFeature", h));
+			Fill(Add<GameMsgText>("GameMsgText", h));
+			Fill(Add<RebornEffectText>("RebornEffectText", h));
+			Fill(Add<DestroyMsgEffectText>("DestroyMsgEffectText", h));
 		}
-		Ground(Obj("Map", null).transform);
-		Add<GameNetworkListener>("GameNetworkListener", null).tankPrefab = remoteTank;
-		Fill(Add<ChatFeature>("ChatFeature", h));
-		Fill(Add<GameMsgText>("GameMsgText", h));
-		Fill(Add<RebornEffectText>("RebornEffectText", h));
-		Fill(Add<DestroyMsgEffectText>("DestroyMsgEffectText", h));
-		PlayerTank(typeof(OnlineMyTank), new TankDataList().tankList[0], null);
 	}
 
 	// ---- the field: ground, walls, tanks, shells ----

@@ -45,6 +45,9 @@ public class GBTcpClient : MonoSingleton<GBTcpClient>
         Push(c, null);
     }
 
+    /// <summary>
+    /// Fills buffer from the stream; false when the stream ends first.
+    /// </summary>
     public static bool Read(NetworkStream stream, byte[] buffer)
     {
         int n = 0;
@@ -58,6 +61,9 @@ public class GBTcpClient : MonoSingleton<GBTcpClient>
         return true;
     }
 
+    /// <summary>
+    /// The packet with its 2-byte little-endian length in front.
+    /// </summary>
     public static byte[] Frame(byte[] bytes)
     {
         byte[] frame = new byte[bytes.Length + 2];

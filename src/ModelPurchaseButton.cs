@@ -205,7 +205,7 @@ public class ModelPurchaseButton : MonoBehaviour
             {
 				byDollar.SetActive(true);
 				status = ModelPurchaseButtonStatus.UnPurchaseByDollar;
-				dollarValue.text = IAPManager.instance.GetPriceString(GetTankProductId(tankModel.tankId));
+				dollarValue.text = IAPManager.instance.GetPriceString(GetTankProductId(tankModel.tankId - 1));
             }
             else if (tankModel.goldPrice > 0)
             {
@@ -234,7 +234,7 @@ public class ModelPurchaseButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Product ids exist only for tankIds 3..6. Any other id gives an empty string.
+	/// Takes the myTankType index (tankId-1); product ids exist only for indexes 3..6, any other gives an empty string.
 	/// </summary>
 	private string GetTankProductId(int i)
 	{
@@ -254,7 +254,7 @@ public class ModelPurchaseButton : MonoBehaviour
 		}
 		case 6:
 		{
-			return "com.dorrinex.tankamazing.suppertank";
+			return "com.dorrinex.tankamazing.supertank";
 		}
 		}
 		return string.Empty;

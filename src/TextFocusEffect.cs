@@ -18,11 +18,11 @@ public class TextFocusEffect : MonoBehaviour {
 		len += Time.deltaTime;
 		float t = Mathf.Lerp (from, target, len);
 
-		if (t <= 0.51f) {
+		if (t <= 0.51f && target == 0.5f) {
 			target = 1;
 			from = 0.5f;
 			len = 0;
-		} else if (t >= 0.99f) {
+		} else if (t >= 0.99f && target == 1) {
 			target = 0.5f;
 			from = 1;
 			len = 0;

@@ -16,6 +16,8 @@ using Xunit;
 public static class Game
 {
 	public static readonly List<string> Log = new List<string>();
+	// Store product ids begin with the app id of the store link.
+	public static readonly string Product = APIService.GOOGLE_PLAY_LINK.Substring(APIService.GOOGLE_PLAY_LINK.IndexOf("id=") + 3) + ".";
 	// A loopback port nothing listens on: the backend when a test starts no server.
 	public static readonly string DeadBackend = "http://127.0.0.1:" + FreePort() + "/";
 
@@ -100,7 +102,10 @@ public static class Game
 		return done();
 	}
 
-	/// <summary>Steps frames until done, for a real socket: bounded by wall time.</summary>
+	/// <summary>
+	/// Steps frames until done, for a real socket: bounded by wall time, a frame a millisecond at
+	/// most so that game time does not race ahead of the network.
+	/// </summary>
 	public static bool Wait(Func<bool> done, double seconds = 5)
 	{
 		Stopwatch w = Stopwatch.StartNew();
@@ -108,6 +113,7 @@ public static class Game
 		{
 			if (w.Elapsed.TotalSeconds > seconds) return false;
 			EngineHost.Step();
+			System.Threading.Thread.Sleep(1);
 		}
 		return true;
 	}
@@ -132,19 +138,36 @@ public static class Game
 }
 
 /// <summary>
-/// The far end of the game's TCP client: accepts it, reads and writes framed packets
-/// (2-byte little-endian length, then [flag][struct bytes]).
+/// A bare TCP end that talks to the game in framed packets (2-byte little-endian length, then
+/// [flag][struct bytes]): either the server end the game's client connects to, or another player
+/// in a room of the server stand-in (then with its own UDP socket).
 /// </summary>
 public sealed class Peer : IDisposable
 {
-	readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+	readonly TcpListener listener;
 	TcpClient client;
+	UdpClient udp;
 	public readonly int Port;
+	public readonly uint Id;
 
 	public Peer()
 	{
+		listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
 		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+	}
+
+	/// <summary>Another player: joins the room on roomPort and answers its challenge.</summary>
+	public Peer(int roomPort)
+	{
+		client = new TcpClient("127.0.0.1", roomPort);
+		S_VALIDATE_IN challenge = Receive<S_VALIDATE_IN>(ResponseType.S_VALIDATE_IN);
+		Id = challenge.playerid;
+		Send(RequestType.S_VALIDATE_OUT, new S_VALIDATE_OUT { playerId = Id,
+			recode = NetworkUtils.RotateBitRight(~NetworkUtils.RotateBitLeft(challenge.code, 6), 9) });
+		Assert.Equal(1u, Receive<S_VALIDATE_OK_IN>(ResponseType.S_VALIDATE_OK_IN).result);
+		udp = new UdpClient("127.0.0.1", roomPort);
+		SendUdp(RequestType.PING_UDP, new S_PING_UDP { playerId = Id });
 	}
 
 	void Accept()
@@ -155,24 +178,41 @@ public sealed class Peer : IDisposable
 		client = task.Result;
 	}
 
-	public void Send<T>(ResponseType flag, T body) where T : struct
+	public void Send<T>(Enum flag, T body) where T : struct
 	{
 		Accept();
-		byte[] p = NetworkUtils.StructureToByteArray((byte)flag, body);
+		byte[] p = NetworkUtils.StructureToByteArray(Convert.ToByte(flag), body);
 		client.GetStream().Write(new[] { (byte)p.Length, (byte)(p.Length >> 8) }.Concat(p).ToArray());
 	}
 
-	/// <summary>Steps frames until the game sends a packet with this flag; returns its body.</summary>
-	public T Receive<T>(RequestType flag) where T : struct
+	/// <summary>Steps frames until a packet with this flag comes; returns its body.</summary>
+	public T Receive<T>(Enum flag) where T : struct
 	{
 		Accept();
 		while (true)
 		{
-			Assert.True(Game.Wait(() => client.Available >= 2), "no " + flag + " packet");
+			Assert.True(Game.Wait(() => client.Client.Poll(2000, SelectMode.SelectRead) && client.Available >= 2), "no " + flag + " packet");
 			byte[] head = new byte[2];
 			GBTcpClient.Read(client.GetStream(), head);
 			byte[] p = new byte[head[0] | head[1] << 8];
 			GBTcpClient.Read(client.GetStream(), p);
+			if (p[0] == Convert.ToByte(flag)) return NetworkUtils.ByteArrayToStructure<T>(p);
+		}
+	}
+
+	public void SendUdp<T>(RequestType flag, T body) where T : struct
+	{
+		byte[] p = NetworkUtils.StructureToByteArray((byte)flag, body);
+		udp.Send(p, p.Length);
+	}
+
+	public T ReceiveUdp<T>(ResponseType flag) where T : struct
+	{
+		IPEndPoint from = null;
+		while (true)
+		{
+			Assert.True(Game.Wait(() => udp.Client.Poll(2000, SelectMode.SelectRead)), "no " + flag + " datagram");
+			byte[] p = udp.Receive(ref from);
 			if (p[0] == (byte)flag) return NetworkUtils.ByteArrayToStructure<T>(p);
 		}
 	}
@@ -188,6 +228,7 @@ public sealed class Peer : IDisposable
 	public void Dispose()
 	{
 		if (client != null) client.Close();
-		listener.Stop();
+		if (udp != null) udp.Close();
+		if (listener != null) listener.Stop();
 	}
 }

@@ -111,6 +111,7 @@ public class GameTests
 		EasyJoystick.RaiseMoveEnd();
 		Assert.Equal(2, Tank3D.myCannonFiringTime);
 
+		Assert.True(Game.Until(() => !Game.Shown(hud.shieldSlot), 2f));
 		hud.OnSlot1();
 		Assert.True(Game.Shown(hud.shieldSlot));
 		Assert.True(Game.Shown(tank.shield));
@@ -166,10 +167,10 @@ public class GameTests
 		Assert.True(Game.Until(() => !box.GetComponent<BoxCollider>().enabled, 2f));
 		Assert.False(Game.Shown(box.box));
 		Assert.True(Game.Shown(box.particle));
-		Assert.True(Game.All<CannonFireEnd>().Any(Game.Shown));
+		Assert.Contains(Game.All<CannonFireEnd>(), Game.Shown);
 		EngineHost.Run(2.1f);
 		Assert.Null(Game.Find<WoodBox>());
-		Assert.False(Game.All<CannonFireEnd>().Any(Game.Shown));
+		Assert.DoesNotContain(Game.All<CannonFireEnd>(), Game.Shown);
 		Assert.Equal(0, Shells("MyCannon"));
 
 		tank.UseCannon(CannonType.Double_Cannon);
@@ -187,7 +188,7 @@ public class GameTests
 		float top = 0;
 		Assert.True(Game.Until(() => { top = Mathf.Max(top, fly.transform.position.y); return !Game.Shown(fly); }, 3f));
 		Assert.True(top > 6, "the heaven shell did not arc");
-		Assert.True(Game.All<TankExploder>().Any(Game.Shown));
+		Assert.Contains(Game.All<TankExploder>(), Game.Shown);
 
 		tank.UseCannon(CannonType.Laser_Cannon);
 		tank.Fire(Vector3.forward, true);

@@ -221,10 +221,6 @@ public class MenuTests
 		Assert.Equal(1, pager.CurrentPage);
 		Assert.InRange(pager.transform.localPosition.x, -1, 1);
 
-		Text play = Game.Find<TextFocusEffect>().text;
-		float[] alpha = Enumerable.Range(0, 120).Select(i => { EngineHost.Step(); return play.color.a; }).ToArray();
-		Assert.InRange(alpha.Min(), 0.5f, 0.6f);
-		Assert.InRange(alpha.Max(), 0.95f, 1f);
 		Assert.True(Game.Shown(Game.Find<FBButtonOnOff>()));
 		Assert.Equal("Build 1", Game.Find<ShowVersion>().version.text);
 
@@ -260,5 +256,12 @@ public class MenuTests
 		pause.OnMusicChange(0.4f);
 		Assert.Equal(0.4f, BGGameMusic.instance.bg.volume);
 		Assert.Equal(0.4f, UserData.instance.Music);
+
+		// the menu's play label pulses between half and full alpha
+		Game.Start();
+		Text play = Game.Find<TextFocusEffect>().text;
+		float[] alpha = Enumerable.Range(0, 120).Select(i => { EngineHost.Step(); return play.color.a; }).ToArray();
+		Assert.InRange(alpha.Min(), 0.5f, 0.6f);
+		Assert.InRange(alpha.Max(), 0.95f, 1f);
 	}
 }

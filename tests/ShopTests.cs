@@ -64,14 +64,14 @@ public class ShopTests
 		dialog.OnFreePack();
 		Assert.True(Game.Logged("AdController.ShowUnityRewardedVideo"));
 		dialog.OnPack1500();
-		Assert.True(Game.Logged("IAPManager.Purchase com.dorrinex.tankamazing.1500golds: not paid"));
+		Assert.True(Game.Logged("IAPManager.Purchase " + Game.Product + "1500golds: not paid"));
 		Assert.False(Game.Shown(dialog.purchaseScreen));
 		Assert.Equal(0, UserData.instance.GoldBar);
-		IAPManager.instance.RaisePaidForTest("com.dorrinex.tankamazing.1500golds");
+		IAPManager.instance.RaisePaidForTest(Game.Product + "1500golds");
 		Assert.Equal(1500, UserData.instance.GoldBar);
 		Assert.Equal("1,500", hud.goldBar.text);
 		dialog.OnNoAd();
-		IAPManager.instance.RaisePaidForTest("com.dorrinex.tankamazing.noad");
+		IAPManager.instance.RaisePaidForTest(Game.Product + "noad");
 		dialog.OnOK();
 		EngineHost.Run(1.2f);
 		Assert.False(Game.Shown(dialog));

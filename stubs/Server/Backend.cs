@@ -52,7 +52,7 @@ public partial class TankServer
                 JsonArray list = JsonNode.Parse(Servers.ToJsonString()).AsArray();
                 foreach (JsonNode server in list)
                 {
-                    if ((int)server["port"] == 0)
+                    if (Number(server["port"]) == 0)
                         server["port"] = LobbyPort;
                 }
                 body = Encoding.UTF8.GetBytes(list.ToJsonString());

@@ -5,6 +5,7 @@
 // structs and flags. The backend half is in Backend.cs.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -68,7 +69,7 @@ public partial class TankServer : IDisposable
             server.RoomPort = server.OpenRoom(roomPort, (string)room["keyPlayer"], (string)room["password"], true).port;
         }
         server.StartBackend(httpPort);
-        int ping = (int)server.Settings["pingSeconds"] * 1000;
+        int ping = (int)(Number(server.Settings["pingSeconds"]) * 1000);
         server.pingTimer = new Timer((state) => server.Ping(), null, ping, ping);
         return server;
     }
@@ -290,7 +291,7 @@ public partial class TankServer : IDisposable
         killer.info.kill++;
         SendAll(room.players, null, ResponseType.S_PLAYER_DEATH, new S_DEATH() { playerid = p.id, destroyerId = killer.id });
 
-        Task.Delay((int)((float)Settings["respawnSeconds"] * 1000)).ContinueWith((task) => {
+        Task.Delay((int)(Number(Settings["respawnSeconds"]) * 1000)).ContinueWith((task) => {
             lock (gate)
             {
                 if (p.room != room)
@@ -325,7 +326,15 @@ public partial class TankServer : IDisposable
     {
         JsonArray spawns = Settings["spawns"].AsArray();
         JsonNode at = spawns[nextSpawn++ % spawns.Count];
-        return new S_FIRST_SPAWN() { x = (float)at[0], z = (float)at[1] };
+        return new S_FIRST_SPAWN() { x = (float)Number(at[0]), z = (float)Number(at[1]) };
+    }
+
+    /// <summary>
+    /// A number of the settings, as read from the file or as a test has set it.
+    /// </summary>
+    static double Number(JsonNode node)
+    {
+        return double.Parse(node.ToJsonString(), CultureInfo.InvariantCulture);
     }
 
     S_ROOM_DATA RoomData(Room room)
