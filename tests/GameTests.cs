@@ -19,7 +19,7 @@ public class GameTests
 		Game.Start("game", () => {
 			UserData u = UserData.instance;
 			u.PlayingMission = "WORLD_WAR";
-			u.PlayingLevel = 2;
+			u.PlayingLevel = 10;
 			u.SelectedTank = "MyTank_ApocalypseTank";
 			u.IsHighSpeed = true;
 			u.IsExtraHealth = true;
@@ -31,7 +31,7 @@ public class GameTests
 		Assert.False(Game.Shown(terrain.planeGreatWar));
 		Assert.True(Game.Shown(terrain.wall1234));
 		Assert.False(Game.Shown(terrain.wall5));
-		Assert.IsType<LightTank>(Tank3D.oppTank.Single().GetComponent<BaseTank>());
+		Assert.IsType<Tower>(Tank3D.oppTank.Single().GetComponent<BaseTank>());
 		MyTank tank = Game.All<MyTank>().Single();
 		Assert.Same(tank, Tank3D.myTank);
 		Assert.Equal(3, tank.tankDataModel.tankId);
@@ -40,7 +40,7 @@ public class GameTests
 
 		SelectItemList list = Game.Find<SelectItemList>();
 		Assert.True(Game.Shown(hud.selectItemDialog));
-		Assert.Equal("World War: Level 2", list.levelName.text);
+		Assert.Equal("World War: Level 10", list.levelName.text);
 		Assert.True(Tank3D.isPause);
 		SelectItem item = Game.All<SelectItem>().Single(i => Game.Shown(i) && !i.IsInInventory);
 		Assert.Equal(ItemId.DOUBLE, item.id);
@@ -61,11 +61,15 @@ public class GameTests
 		EngineHost.Run(1f);
 		Assert.False(Tank3D.isPause);
 		Assert.False(Game.Shown(count.countDownText));
-		Assert.Equal(200, hud.ScoreAll);
+		Assert.Equal(300, hud.ScoreAll);
 		Assert.Equal(1, hud.NumberOfOppTank);
 		Assert.Equal(7, hud.HeartAll);
 		Assert.True(Game.Shown(tank.shield));
 		Assert.True(Game.Shown(hud.pauseButtonRight));
+		float x = tank.transform.position.x;
+		EasyJoystick.RaiseMove(new Vector2(1, 0));
+		EngineHost.Run(0.5f);
+		Assert.InRange(tank.transform.position.x - x, 12f, 13.2f);
 	}
 
 	[Fact]
@@ -189,6 +193,15 @@ public class GameTests
 		Assert.True(Game.Until(() => { top = Mathf.Max(top, fly.transform.position.y); return !Game.Shown(fly); }, 3f));
 		Assert.True(top > 6, "the heaven shell did not arc");
 		Assert.Contains(Game.All<TankExploder>(), Game.Shown);
+
+		UserData.instance.TrapCannon = 1;
+		tank.UseCannon(CannonType.Trap_Cannon);
+		tank.Fire(Vector3.left, true, tank.transform.position + new Vector3(-30, 0, 10));
+		TrapCannon trap = Game.All<TrapCannon>().Single(Game.Shown);
+		EngineHost.Run(4f);
+		Assert.True(Game.Shown(trap));
+		Assert.InRange(trap.transform.position.x, -31f, -29f);
+		Assert.True(Game.Until(() => !Game.Shown(trap), 2.5f));
 
 		tank.UseCannon(CannonType.Laser_Cannon);
 		tank.Fire(Vector3.forward, true);

@@ -177,11 +177,21 @@ public class MenuTests
 		hud.OnShowMissonLevel(MissionType.WORLD_WAR);
 		EngineHost.Run(1.2f);
 		Assert.Equal("Thế Chiến", ((SelectLevelDialog)hud.selectLevelDialog).title.text);
+		// the example has no pattern text: one made as a scene would hold it
+		GameObject g = new GameObject("pattern");
+		g.SetActive(false);
+		Text line = g.AddComponent<Text>();
+		LocalizationPattern pattern = g.AddComponent<LocalizationPattern>();
+		pattern.key = "destroy_msg";
+		pattern.values = new[] { "Bob" };
+		g.SetActive(true);
+		Assert.Equal("Bạn đã hạ Bob", line.text);
 
 		hud.languageDialog.flag.Single(f => f.lang == Language.ENGLISH).OnLangSelect(true);
 		Assert.Equal("PLAY", play.text);
 		Assert.Null(play.font);
 		Assert.Equal("World War", ((SelectLevelDialog)hud.selectLevelDialog).title.text);
+		Assert.Equal("You destroyed Bob", line.text);
 	}
 
 	[Fact]
@@ -205,6 +215,12 @@ public class MenuTests
 		Assert.Equal("done", result);
 		msg.OnCancelButton();
 		Assert.False(Game.Shown(msg));
+		msg.SetOnCancelListener((d) => d.Hide()).Show();
+		Assert.Equal(0, msg.cancelButton.transform.localPosition.x);
+		msg.SetOnOKListener((d) => ok++);
+		Assert.Equal(-85, msg.okButton.transform.localPosition.x);
+		Assert.Equal(85, msg.cancelButton.transform.localPosition.x);
+		msg.OnCancelButton();
 
 		hud.OnShowShop();
 		EngineHost.Step();

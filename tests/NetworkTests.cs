@@ -88,6 +88,7 @@ public class NetworkTests
 			Assert.Equal("Local server", select.list.Single().text.text);
 			Assert.Equal(80, select.contentRect.sizeDelta.y);
 			Assert.Equal("Ace", hud.tankName.text);
+			Assert.Equal("0", hud.goldBar.text);
 			select.list[0].OnClick();
 			Assert.True(Game.Shown(select.connectingObj));
 			Assert.True(Game.Wait(() => Game.Shown(hud.roomList)));

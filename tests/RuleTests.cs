@@ -33,6 +33,8 @@ public class RuleTests
 			peer.Send(ResponseType.S_VALIDATE_OK_IN, new S_VALIDATE_OK_IN { result = 1 });
 			Assert.True(Game.Wait(() => online.status == ConnectStatus.Connected));
 			Assert.Equal(42u, online.myId);
+			peer.Send(ResponseType.PING_ROOM, new S_REQUEST());
+			peer.Receive<S_REQUEST>(RequestType.RE_PING);
 			online.OnTcpReceived(Packet(ResponseType.S_VALIDATE_OK_IN, new S_VALIDATE_OK_IN { result = 0 }));
 			Assert.Equal(ConnectStatus.Disconnected, online.status);
 			online.tcp.Disconnect();

@@ -118,6 +118,7 @@ public class ShopTests
 		Assert.Equal("Super Tank", model.tankName.text);
 		Assert.True(Game.Shown(shop.tankModels[6]));
 		Assert.True(Game.Shown(button.byDollar));
+		Assert.Equal("$9.99", button.dollarValue.text);
 		button.OnButtonClick();
 		Assert.False(Game.Shown(shop.purchaseScreen));
 		Assert.DoesNotContain("SupperTank", UserData.instance.BoughtTanks);
