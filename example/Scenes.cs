@@ -249,7 +249,9 @@ public static class Scenes
 		language.flagWillBeChanged = flagButton;
 		hud.languageDialog = language;
 		hud.rateDialog = Add<RateDialog>("rateDialog", ui, false);
-		Label("message", hud.rateDialog.transform, "rate_message");
+		LocalizationPattern rate = Add<Text>("message", hud.rateDialog.transform).gameObject.AddComponent<LocalizationPattern>();
+		rate.key = "rate_message";
+		rate.values = new[] { "5" };
 		hud.infoDialog = Add<InfoDialog>("infoDialog", ui, false).gameObject;
 		Fill(hud);
 	}

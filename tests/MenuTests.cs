@@ -177,21 +177,16 @@ public class MenuTests
 		hud.OnShowMissonLevel(MissionType.WORLD_WAR);
 		EngineHost.Run(1.2f);
 		Assert.Equal("Thế Chiến", ((SelectLevelDialog)hud.selectLevelDialog).title.text);
-		// the example has no pattern text: one made as a scene would hold it
-		GameObject g = new GameObject("pattern");
-		g.SetActive(false);
-		Text line = g.AddComponent<Text>();
-		LocalizationPattern pattern = g.AddComponent<LocalizationPattern>();
-		pattern.key = "destroy_msg";
-		pattern.values = new[] { "Bob" };
-		g.SetActive(true);
-		Assert.Equal("Bạn đã hạ Bob", line.text);
+		// the rate prompt's message is a pattern: its value fills {0}
+		hud.rateDialog.gameObject.SetActive(true);
+		Text line = hud.rateDialog.GetComponentInChildren<LocalizationPattern>().GetText();
+		Assert.Equal("Bạn có thích trò chơi? Hãy đánh giá 5 sao nhé!", line.text);
 
 		hud.languageDialog.flag.Single(f => f.lang == Language.ENGLISH).OnLangSelect(true);
 		Assert.Equal("PLAY", play.text);
 		Assert.Null(play.font);
 		Assert.Equal("World War", ((SelectLevelDialog)hud.selectLevelDialog).title.text);
-		Assert.Equal("You destroyed Bob", line.text);
+		Assert.Equal("Do you enjoy the game? Please rate it 5 stars!", line.text);
 	}
 
 	[Fact]
