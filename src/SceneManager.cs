@@ -11,7 +11,7 @@ public enum SceneName
 
 /// <summary>
 /// Scene object of the init scene, kept across scenes. Every scene change goes through LoadScene,
-/// which clears the state Tank3D keeps for one match.
+/// which clears the enemy list Tank3D keeps for one match.
 /// </summary>
 public class SceneManager : MonoBehaviour {
 
@@ -25,8 +25,6 @@ public class SceneManager : MonoBehaviour {
 	public void LoadScene(SceneName scene)
 	{
 		Tank3D.oppTank.Clear ();
-		Tank3D.isPause = false;
-		Tank3D.isOnlinePlaying = scene == SceneName.online_map1;
 		Application.LoadLevel (scene.ToString ());
 	}
 }
