@@ -182,7 +182,7 @@ public sealed class Peer : IDisposable
 	{
 		Accept();
 		byte[] p = NetworkUtils.StructureToByteArray(Convert.ToByte(flag), body);
-		client.GetStream().Write(new[] { (byte)p.Length, (byte)(p.Length >> 8) }.Concat(p).ToArray());
+		client.GetStream().Write(GBTcpClient.Frame(p));
 	}
 
 	/// <summary>Steps frames until a packet with this flag comes; returns its body.</summary>

@@ -237,7 +237,7 @@ namespace UnityEngine
 
 		internal static void Send(MonoBehaviour mb, string name, object arg)
 		{
-			if (Find(mb.GetType(), name) != null) Call(mb, name, arg);
+			Call(mb, name, arg);
 		}
 
 		static void Broadcast(string name)

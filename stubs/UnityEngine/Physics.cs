@@ -114,7 +114,7 @@ namespace UnityEngine
 				min += step; max += step; done += step;
 				foreach (Physics.Shape s in met)
 				{
-					Vector3 c = (min + max) * 0.5f, p = new Vector3(Clamp(c.x, s.min.x, s.max.x), Clamp(c.y, s.min.y, s.max.y), Clamp(c.z, s.min.z, s.max.z));
+					Vector3 c = (min + max) * 0.5f, p = new Vector3(Mathf.Clamp(c.x, s.min.x, s.max.x), Mathf.Clamp(c.y, s.min.y, s.max.y), Mathf.Clamp(c.z, s.min.z, s.max.z));
 					Vector3 n = Physics.Axis(a, Physics.At(motion, a) > 0 ? -1f : 1f);
 					hits.Add(new ControllerColliderHit { collider = s.c, point = p, normal = n, moveDirection = motion.normalized });
 				}
@@ -123,8 +123,6 @@ namespace UnityEngine
 			foreach (ControllerColliderHit h in hits)
 				gameObject.SendMessageInternal("OnControllerColliderHit", h);
 		}
-
-		static float Clamp(float v, float lo, float hi) { return v < lo ? lo : v > hi ? hi : v; }
 	}
 
 	public class ControllerColliderHit
