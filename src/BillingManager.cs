@@ -293,6 +293,10 @@ public class BillingManager : MonoSingleton<BillingManager> {
 
 			if(data == null)
 			{
+				if(restoreCallback != null)
+				{
+					restoreCallback.Invoke (false);
+				}
 				yield return null;
 			}
 			else
@@ -396,7 +400,19 @@ public class BillingManager : MonoSingleton<BillingManager> {
 		return System.Convert.ToBase64String(plainTextBytes);
 	}
 
+	/// <summary>
+	/// Checks the saved iOS purchase again; with none (or off iOS) the callback gets false.
+	/// </summary>
 	public void RestorePurchase(Action<bool> callback = null)
 	{
+		restoreCallback = callback;
+		if(Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			StartCoroutine(_CheckValidPurchase(string.Empty));
+		}
+		else if(restoreCallback != null)
+		{
+			restoreCallback.Invoke (false);
+		}
 	}
 }

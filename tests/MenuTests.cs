@@ -241,10 +241,9 @@ public class MenuTests
 		slider.OnChange();
 		Assert.Equal("4", slider.followValue.text);
 
-		Game.Start("shop", () => System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer"));
+		Game.Start("shop");
 		ShopController shop = ShopController.instance;
-		Assert.True(Game.Shown(shop.restoreButton));
-		shop.OnRestorePurchaseButton();
+		shop.purchaseScreen.ShowScreen();
 		Text loading = shop.purchaseScreen.msgEffect.text;
 		EngineHost.Run(0.45f);
 		Assert.Equal("Loading", loading.text);

@@ -125,5 +125,16 @@ public class ShopTests
 		shop.OnExit();
 		EngineHost.Step();
 		Assert.Equal("menu", Application.loadedLevelName);
+
+		Game.Start("shop", () => System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer"));
+		shop = ShopController.instance;
+		Assert.True(Game.Shown(shop.restoreButton));
+		string tanks = UserData.instance.BoughtTanks;
+		shop.OnRestorePurchaseButton();
+		EngineHost.Step();
+		Assert.False(Game.Shown(shop.purchaseScreen));
+		Assert.Equal("shop", Application.loadedLevelName);
+		Assert.Equal(0, UserData.instance.GoldBar);
+		Assert.Equal(tanks, UserData.instance.BoughtTanks);
 	}
 }
