@@ -56,14 +56,6 @@ public static class Program
 				Input.HostTouch(0, p, TouchPhase.Ended);
 				break;
 			case "swipe": EasyTouch.RaiseSwipe(new Vector2(F(w[1]), 0), F(w[2])); break;
-			case "room":
-				// the lobby's room row: the listed room with that port (or a bare one), then its dialog
-				ushort port = ushort.Parse(w[1]);
-				S_ROOM_DATA room = TankOnline.instance.roomLogic.GetRooms().FirstOrDefault(r => r.port == port);
-				room.port = port;
-				HUDRoom.instance.passwordDialog.data = room;
-				HUDRoom.instance.passwordDialog.gameObject.SetActive(true);
-				break;
 			default: EngineHost.Log("unknown command " + w[0]); return;
 			}
 		}

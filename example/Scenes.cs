@@ -335,8 +335,13 @@ public static class Scenes
 		hud.enterNameDialog = EnterName(ui);
 		hud.passwordDialog = Fill(Add<RoomPasswordDialog>("passwordDialog", ui, false));
 		hud.roomList = Obj("roomList", ui, false);
+		Add<Button>("quickPlayButton", hud.roomList.transform);
+		RoomRowView row = Add<RoomRowView>("RoomRowView", hud.roomList.transform, false);
+		row.gameObject.AddComponent<Button>();
+		Fill(row);
 		hud.inRoom = Add<InRoom>("inRoom", ui, false);
 		hud.inRoom.control = Add<InRoomControl>("control", hud.inRoom.transform);
+		Add<Button>("createButton", hud.inRoom.control.transform);
 		GBSlider players = Add<GBSlider>("GBSlider", hud.inRoom.control.transform);
 		players.slider = players.gameObject.AddComponent<Slider>();
 		Fill(players);

@@ -63,6 +63,8 @@ public class HUDRoom : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
     {
+        RoomRowView.ShowRooms(roomList);
+
         if(Input.GetKeyUp(KeyCode.Escape))
         {
             OnBackButton();
@@ -232,6 +234,14 @@ public class HUDRoom : MonoBehaviour
     {
         roomList.SetActive(false);
         inRoom.ShowRoomDetail();
+    }
+
+    /// <summary>
+    /// The server names a room to play in; its reply (TankNetworkManager.Update) connects to it.
+    /// </summary>
+    public void OnQuickPlay()
+    {
+        TankOnline.instance.QuickPlayRequest();
     }
 
     public void ShowRoomList()

@@ -26,14 +26,22 @@ public class NetworkTests
 			PlayerPrefs.SetString("tankname", "Ace");
 			PlayerPrefs.SetString("selected_server", Saved(server.LobbyPort));
 		}, Backend(server));
-		Assert.True(Game.Wait(() => TankOnline.instance.roomLogic.GetRooms().Any(r => r.port == server.RoomPort)));
+		Assert.True(Game.Wait(() => Row(server.RoomPort) != null));
+	}
+
+	// The lobby's row of the room on that port.
+	static RoomRowView Row(int port)
+	{
+		return Game.All<RoomRowView>().FirstOrDefault(r => Game.Shown(r) && r.data.port == port);
 	}
 
 	static void JoinRoom(TankServer server, string password)
 	{
 		RoomPasswordDialog dialog = HUDRoom.instance.passwordDialog;
-		dialog.data = TankOnline.instance.roomLogic.GetRooms().Single(r => r.port == server.RoomPort);
-		dialog.gameObject.SetActive(true);
+		dialog.password.text = "old";
+		Row(server.RoomPort).OnClick();
+		Assert.True(Game.Shown(dialog));
+		Assert.Equal("", dialog.password.text);
 		dialog.password.text = password;
 		dialog.OnOK();
 	}
@@ -154,6 +162,39 @@ public class NetworkTests
 			Assert.Equal(ConnectStatus.OnPlaying, TankOnline.instance.status);
 			Assert.Equal(server.RoomPort, TankOnline.instance.lastRoomPort);
 			Assert.True(Tank3D.isOnlinePlaying);
+		}
+	}
+
+	[Fact]
+	public void RoomsAreListedCreatedClosedAndQuickPlayed()
+	{
+		using (TankServer server = TankServer.Start(0, 0, 0))
+		{
+			EnterLobby(server);
+			Assert.Equal("Server", Row(server.RoomPort).text.text);
+			ushort port;
+			using (Peer other = new Peer(server.LobbyPort))
+			{
+				other.Send(RequestType.S_ROOM_DATA_REQUEST, new S_ROOM_DATA { keyPlayer = "Bob" });
+				port = other.Receive<S_ROOM_DATA_STATUS>(ResponseType.S_ROOM_DATA_STATUS).port;
+				Assert.True(Game.Wait(() => Row(port) != null));
+				Assert.Equal("Bob", Row(port).text.text);
+				new Peer(port).Dispose();
+				Assert.True(Game.Wait(() => Row(port) == null));
+			}
+			Assert.Equal(2, Game.All<RoomRowView>().Count);
+
+			HUDRoom hud = HUDRoom.instance;
+			hud.ShowCreateRoom();
+			hud.inRoom.control.OnCreateRoom();
+			Assert.True(Game.Wait(() => Application.loadedLevelName == "online_map1"));
+			Assert.NotEqual(server.RoomPort, TankOnline.instance.lastRoomPort);
+			HUDController.instance.optionDialog.GetComponent<PauseDialog>().OnMenu();
+			EngineHost.Step();
+			Assert.True(Game.Wait(() => Game.Shown(HUDRoom.instance.roomList)));
+			HUDRoom.instance.OnQuickPlay();
+			Assert.True(Game.Wait(() => Application.loadedLevelName == "online_map1"));
+			Assert.Equal(ConnectStatus.OnPlaying, TankOnline.instance.status);
 		}
 	}
 

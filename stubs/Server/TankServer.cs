@@ -202,6 +202,9 @@ public partial class TankServer : IDisposable
                 Room open = rooms.Find((r) => r.password == string.Empty) ?? OpenRoom(0, "Quick play", string.Empty, false);
                 Send(p, (byte)RequestType.S_QUEUE_CHAMPI, new S_QUICK_PLAY_INFO_IN() { port = open.port });
                 return;
+            case RequestType.RE_PING:
+                Log("player " + p.id + " answered the ping");
+                return;
         }
 
         Room room = p.room;
