@@ -13,6 +13,7 @@ using UnityEngine.UI;
 public static class Program
 {
 	const int FRAMES = 5;
+	static bool joyHeld;
 
 	public static void Main(string[] args)
 	{
@@ -20,12 +21,14 @@ public static class Program
 		EngineHost.LoadScene("init");
 		EngineHost.Run(0.5f);
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while (!EngineHost.HasQuit && (line = Console.ReadLine()) != null)
 		{
 			Execute(line);
 			if (line.Trim() == "quit")
 				break;
 		}
+		// the end of the run (end of input, quit or the game's Application.Quit) saves the prefs
+		EngineHost.Quit();
 	}
 
 	// Runs one command line, then a few frames (wait runs its own time).
@@ -46,14 +49,19 @@ public static class Program
 			case "key": Input.HostKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
 			case "axis": Input.HostAxis("Horizontal", F(w[1])); Input.HostAxis("Vertical", F(w[2])); break;
 			case "joy":
+				// finger 0 is held on the joystick until joy end
+				Input.HostTouch(0, Vector2.zero, w[1] == "end" ? TouchPhase.Ended : joyHeld ? TouchPhase.Moved : TouchPhase.Began);
+				joyHeld = w[1] != "end";
 				if (w[1] == "end") EasyJoystick.RaiseMoveEnd();
 				else EasyJoystick.RaiseMove(new Vector2(F(w[1]), F(w[2])));
 				break;
 			case "tap":
+				// a second finger while the joystick is held
+				int finger = joyHeld ? 1 : 0;
 				Vector2 p = new Vector2(F(w[1]), F(w[2]));
-				Input.HostTouch(0, p, TouchPhase.Began);
+				Input.HostTouch(finger, p, TouchPhase.Began);
 				EngineHost.Step();
-				Input.HostTouch(0, p, TouchPhase.Ended);
+				Input.HostTouch(finger, p, TouchPhase.Ended);
 				break;
 			case "swipe": EasyTouch.RaiseSwipe(new Vector2(F(w[1]), 0), F(w[2])); break;
 			default: EngineHost.Log("unknown command " + w[0]); return;
@@ -112,6 +120,9 @@ public static class Program
 	static void Press(string[] w)
 	{
 		GameObject go = Find(w[1]);
+		Button button = go.GetComponent<Button>();
+		if (button != null && (!button.enabled || !button.interactable))
+			throw new ArgumentException(w[1] + " is off");
 		string[] args = w.Skip(3).ToArray();
 		Slider slider = go.GetComponent<Slider>();
 		Toggle toggle = go.GetComponent<Toggle>();

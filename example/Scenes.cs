@@ -148,7 +148,9 @@ public static class Scenes
 	{
 		PauseDialog d = Add<PauseDialog>("optionDialog", parent, false);
 		d.title = Label("title", d.transform, "options");
-		return Fill(d);
+		Fill(d);
+		d.leftJoystick.group = d.rightJoystick.group = d.gameObject.AddComponent<ToggleGroup>();
+		return d;
 	}
 
 	static PurchaseScreen Overlay(string name, Transform parent)
@@ -246,6 +248,7 @@ public static class Scenes
 		hud.enterNameDialog = EnterName(ui);
 		LanguageDialog language = Add<LanguageDialog>("languageDialog", ui, false);
 		language.flag = new LanguageSelection[] { Flag(Language.ENGLISH, language.transform), Flag(Language.VIETNAM, language.transform) };
+		language.flag[0].toggle.group = language.flag[1].toggle.group = language.gameObject.AddComponent<ToggleGroup>();
 		language.flagWillBeChanged = flagButton;
 		hud.languageDialog = language;
 		hud.rateDialog = Add<RateDialog>("rateDialog", ui, false);
@@ -416,7 +419,9 @@ public static class Scenes
 		{
 			Fill(Add<ChatFeature>("ChatFeature", h));
 			Fill(Add<GameMsgText>("GameMsgText", h));
-			Fill(Add<RebornEffectText>("RebornEffectText", h));
+			RebornEffectText reborn = Add<RebornEffectText>("RebornEffectText", h);
+			reborn.text = Label("text", reborn.transform, "reborn");
+			Fill(reborn);
 			Fill(Add<DestroyMsgEffectText>("DestroyMsgEffectText", h));
 		}
 	}
@@ -432,13 +437,14 @@ public static class Scenes
 		Box("Wall", parent, new Vector3(-51, 5, 0), new Vector3(2, 12, 100), "Wall", null);
 	}
 
-	// A placeholder level: ground, four walls, a wood box and one enemy ahead of the player.
+	// A placeholder level: ground, four walls, a wood box, a ColorWall and one enemy ahead of the player.
 	static GameObject Level(Type enemy)
 	{
 		Transform level = Obj("Level", null).transform;
 		Ground(level);
 		BoxCollider box = Box("WoodBox", level, new Vector3(20, 3, 0), new Vector3(6, 10, 6), "Box", null);
 		Fill(box.gameObject.AddComponent<WoodBox>()).particle.SetActive(false);
+		Box("ColorWall", level, new Vector3(-20, 5, 0), new Vector3(6, 10, 6), "ColorWall", null);
 		BaseTank tank = Tank(enemy, enemy.Name, level, new Vector3(0, 0, 30), "tank", "ItsTank");
 		if (tank is Tower tower)
 		{
@@ -481,8 +487,12 @@ public static class Scenes
 	{
 		string name = type.ToString();
 		GameObject g = Obj(name, null);
-		g.AddComponent<Rigidbody>();
-		g.AddComponent<BoxCollider>().isTrigger = type == CannonType.Fly_Cannon || type == CannonType.Trap_Cannon;
+		// the laser hits by its ray alone
+		if (type != CannonType.Laser_Cannon)
+		{
+			g.AddComponent<Rigidbody>();
+			g.AddComponent<BoxCollider>().isTrigger = type == CannonType.Fly_Cannon || type == CannonType.Trap_Cannon;
+		}
 		g.AddComponent<MeshRenderer>();
 		BaseCannon shell = (BaseCannon)g.AddComponent(name.StartsWith("Reflect") ? typeof(ReflectCannon) : typeof(BaseCannon).Assembly.GetType(name.Replace("_", "")));
 		shell.cannonType = type;

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -50,16 +49,15 @@ public static class Game
 	}
 
 	/// <summary>
-	/// The player quits (Unity saves the prefs then) and starts the game again: the new process
+	/// The run ends (the engine saves the prefs then) and the game starts again: the new run
 	/// reads the prefs file at first use.
 	/// </summary>
 	public static void Restart()
 	{
 		string file = Path.GetTempFileName();
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
-		PlayerPrefs.Save();
+		EngineHost.Quit();
 		Start("menu", () => {
-			typeof(PlayerPrefs).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			PlayerPrefs.HasKey("");
 			Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", null);
 			File.Delete(file);

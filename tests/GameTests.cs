@@ -94,11 +94,13 @@ public class GameTests
 		EngineHost.Run(0.2f);
 		Assert.Equal(p.x, tank.transform.position.x, 3);
 		Input.HostAxis("Vertical", 1);
-		EngineHost.Run(0.2f);
+		EngineHost.Run(0.5f);
 		Input.HostAxis("Vertical", 0);
-		EasyJoystick.RaiseMoveEnd();
+		EngineHost.Run(0.4f);
 		p = tank.transform.position;
-		Assert.InRange(p.z - start.z, 3f, 5f);
+		Assert.InRange(p.z - start.z, 7f, 9.5f);
+		EngineHost.Run(0.5f);
+		Assert.Equal(p.z, tank.transform.position.z, 1);
 		Assert.Same(tank.gameObject, SmoothFollowCam.instance.target);
 		Assert.True(SmoothFollowCam.instance.transform.position.x > 0.05f);
 

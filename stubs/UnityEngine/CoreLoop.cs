@@ -64,6 +64,16 @@ namespace UnityEngine
 		static double fixedAccum;
 		internal static string pendingScene, loadedScene = "";
 
+		// True once the run has ended (Quit, or the game's Application.Quit).
+		public static bool HasQuit { get; private set; }
+
+		// The end of a run: PlayerPrefs are saved, as Unity does when the app quits.
+		public static void Quit()
+		{
+			HasQuit = true;
+			PlayerPrefs.Save();
+		}
+
 		public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
 		public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
 
@@ -133,7 +143,7 @@ namespace UnityEngine
 			all.Clear(); behaviours.Clear(); pending.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
 			scenes.Clear(); resources.Clear();
 			deferDepth = 0; frame = 0; fixedAccum = 0;
-			pendingScene = null; loadedScene = "";
+			pendingScene = null; loadedScene = ""; HasQuit = false;
 			Time.now = 0; Time.deltaTime = 0; Time.unscaledDeltaTime = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 1f / 60f;
 			PlayerPrefs.ResetMemory();
 			Physics.ResetAll();

@@ -22,7 +22,7 @@ namespace UnityEngine
 		public static string loadedLevelName => EngineHost.loadedScene;
 		public static void LoadLevel(string name) { EngineHost.pendingScene = name; }
 		public static void OpenURL(string url) { EngineHost.Log("OpenURL: " + url); }
-		public static void Quit() { EngineHost.Log("Application.Quit"); }
+		public static void Quit() { EngineHost.Log("Application.Quit"); EngineHost.Quit(); }
 	}
 
 	public static class SleepTimeout
@@ -90,7 +90,8 @@ namespace UnityEngine
 			{
 				if (loaded) return prefs;
 				loaded = true;
-				if (!string.IsNullOrEmpty(File) && System.IO.File.Exists(File))
+				// an empty file (as touch makes it) is no prefs
+				if (!string.IsNullOrEmpty(File) && System.IO.File.Exists(File) && new FileInfo(File).Length > 0)
 					foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, string[]>>(System.IO.File.ReadAllText(File)))
 						prefs[kv.Key] = kv.Value[0] == "int" ? int.Parse(kv.Value[1], CultureInfo.InvariantCulture)
 							: kv.Value[0] == "float" ? float.Parse(kv.Value[1], CultureInfo.InvariantCulture) : (object)kv.Value[1];
@@ -98,7 +99,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void ResetMemory() { prefs.Clear(); loaded = true; }
+		// a new run reads the file again at first use
+		internal static void ResetMemory() { prefs.Clear(); loaded = false; }
 
 		static T Get<T>(string key, T defaultValue) { object v; return Prefs.TryGetValue(key, out v) && v is T t ? t : defaultValue; }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }

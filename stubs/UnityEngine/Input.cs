@@ -17,7 +17,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static Dictionary<string, float> axes = new Dictionary<string, float>();
+		static Dictionary<string, float> axes = new Dictionary<string, float>(), eased = new Dictionary<string, float>();
 		static List<Touch> next = new List<Touch>(), live = new List<Touch>();
 		static Vector3 mouse;
 
@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
-		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static float GetAxis(string axisName) { float v; return eased.TryGetValue(axisName, out v) ? v : 0f; }
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static int touchCount { get { return live.Count; } }
 		public static Touch[] touches { get { return live.ToArray(); } }
@@ -39,9 +39,12 @@ namespace UnityEngine
 		// A key fed by the host is down (and held) for the next frame and up the frame after; a touch
 		// fed by the host shows from the next frame, stays (Stationary) until fed again, and an
 		// Ended/Canceled one is gone after its frame. A new touch is a press on no UI, so it clears
-		// the event system's selection as Unity's input module does.
+		// the event system's selection as Unity's input module does. An axis moves toward the host's
+		// value at 3 units a second, as Unity's keyboard axes do.
 		internal static void BeginFrame()
 		{
+			foreach (var kv in axes)
+				eased[kv.Key] = Mathf.MoveTowards(eased.TryGetValue(kv.Key, out float v) ? v : 0f, kv.Value, 3f * Time.unscaledDeltaTime);
 			var t = up; up = down; down = t; down.Clear();
 			lock (pending) { down.UnionWith(pending); pending.Clear(); }
 			up.ExceptWith(down);
@@ -62,7 +65,7 @@ namespace UnityEngine
 
 		internal static void ResetAll()
 		{
-			pending.Clear(); down.Clear(); up.Clear(); axes.Clear(); next.Clear(); live.Clear(); mouse = Vector3.zero;
+			pending.Clear(); down.Clear(); up.Clear(); axes.Clear(); eased.Clear(); next.Clear(); live.Clear(); mouse = Vector3.zero;
 			EventSystems.EventSystem.current.currentSelectedGameObject = null;
 		}
 	}

@@ -34,8 +34,26 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
-		public bool isOn;
+		public ToggleGroup group;
+		bool on;
+
+		// Turning a grouped toggle on turns the others of its group off.
+		public bool isOn
+		{
+			get { return on; }
+			set
+			{
+				on = value;
+				if (value && group != null)
+					foreach (GameObject g in EngineHost.SceneObjects)
+						foreach (Toggle t in g.GetComponents<Toggle>())
+							if (t != this && t.group == group)
+								t.on = false;
+			}
+		}
 	}
+
+	public class ToggleGroup : MonoBehaviour { }
 
 	public class InputField : Selectable
 	{
