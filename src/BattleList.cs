@@ -20,8 +20,8 @@ public class BattleList : MonoBehaviour
 
         EasyTouch.On_SwipeEnd += On_SwipeEnd;
 
-        // Starts at page 1, but targetX keeps its old value until GoToPage is called.
-        CurrentPage = 1;
+        // Starts at page 1, and the list eases back to it.
+        GoToPage(1);
     }
 
     void OnDisable()
@@ -67,7 +67,7 @@ public class BattleList : MonoBehaviour
             {
                 this.GoToPage(CurrentPage + 1);
             }
-            else
+            else if (gesture.swipe == EasyTouch.SwipeType.Right)
             {
                 this.GoToPage(CurrentPage - 1);
             }

@@ -57,10 +57,7 @@ public abstract class BaseCannon : MonoBehaviour
     /// </summary>
     public void Fire(Vector3 direct)
     {
-        this.cannonDirect = direct;
-        // Normalize acts on the value returned by the property getter, so the stored cannonDirect
-        // keeps its original length.
-        this.cannonDirect.Normalize();
+        this.cannonDirect = direct.normalized;
         OnBeforeFire();
         this.isFired = true;
     }
@@ -101,6 +98,10 @@ public abstract class BaseCannon : MonoBehaviour
     /// </summary>
     public void OnCollisionEnter(Collision colli)
     {
+        if (!this.isFired)
+        {
+            return;
+        }
         if((this.isMyCannon && colli.collider.tag == "tank") || (!this.isMyCannon && colli.collider.tag == "MyTank"))
         {
             HitTank(colli.collider.gameObject.GetComponent<BaseTank>(), colli);
@@ -420,6 +421,7 @@ public class FlyCannon : DefaultCannon
             }
             else if(other.tag == "Box")
             {
+                this.Reset();
                 SpawnPool pool = PoolManager.Pools["Cannon"];
                 this.GetComponent<Renderer>().enabled = false;
                 pool.Despawn(this.transform, audio.clip.length);
@@ -827,6 +829,7 @@ public class TrapCannon : DefaultCannon
             }
             else if (other.tag == "Box")
             {
+                this.Reset();
                 SpawnPool pool = PoolManager.Pools["Cannon"];
                 this.GetComponent<Renderer>().enabled = false;
                 pool.Despawn(this.transform, audio.clip.length);

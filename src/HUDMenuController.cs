@@ -29,6 +29,11 @@ public class HUDMenuController : MonoBehaviour {
 	/// </summary>
 	Stack<BaseDialog> stack = new Stack<BaseDialog>();
 	Stack<BaseDialog> stackPrevious = new Stack<BaseDialog>();
+	/// <summary>
+	/// Whether the last fade started on an object was a fade in; an earlier fade of the other way
+	/// stops, so it cannot undo the later one.
+	/// </summary>
+	Dictionary<GameObject, bool> fadedIn = new Dictionary<GameObject, bool>();
 
 	public static HUDMenuController instance {
 		get {
@@ -233,7 +238,7 @@ public class HUDMenuController : MonoBehaviour {
 	}
 
 	public void OnShowShop() {
-		if (stack.Contains (shopDialog))
+		if (stack.Contains (shopDialog) || stackPrevious.Contains (shopDialog))
 			return;
 		
 		HandlePreviousDialog ();
@@ -283,9 +288,12 @@ public class HUDMenuController : MonoBehaviour {
 		float alpha = 1f;
 		Image imgThis;
 		imgThis = btnField.GetComponent<Image> ();
+		fadedIn[btnField] = false;
 		
 		while (true) {
 			yield return new WaitForSeconds (0.001f);
+			if (fadedIn[btnField])
+				yield break;
 			
 			alpha -= 0.04f;
 
@@ -326,9 +334,12 @@ public class HUDMenuController : MonoBehaviour {
 		float alpha = 0f;
 		Image imgThis;
 		imgThis = btnField.GetComponent<Image> ();
+		fadedIn[btnField] = true;
 		
 		while (true) {
 			yield return new WaitForSeconds (0.001f);
+			if (!fadedIn[btnField])
+				yield break;
 			
 			alpha += 0.04f;
 

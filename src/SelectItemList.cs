@@ -161,8 +161,11 @@ public class SelectItemList : MonoBehaviour {
 			return ;
 		}
 
-		// The cards are swapped before a free slot is looked for; when no slot string is empty,
-		// the card moves but nothing is saved or added to inventorySelect.
+		// With no slot string empty there is no free slot, so the card stays where it is.
+		if(UserData.instance.Slot1 != string.Empty && UserData.instance.Slot2 != string.Empty && UserData.instance.Slot3 != string.Empty) {
+			return ;
+		}
+
 		list[index].gameObject.SetActive (false);
 		listInventory[index].gameObject.SetActive (true);
 

@@ -41,9 +41,8 @@ public class WinDialog : MonoBehaviour {
 		scoreMe = HUDController.instance.GetScore();
 		scoreAll = HUDController.instance.ScoreAll; 
 		accuracyAll = HUDController.instance.NumberOfOppTank * 100;
-		// If the player never fired, this is 0/0, which gives NaN, and the int cast of that is
-		// undefined.
-		float accuracy = (float)Tank3D.myCannonFiringTimeTarget / (float)Tank3D.myCannonFiringTime;
+		// If the player never fired, the accuracy is 0.
+		float accuracy = Tank3D.myCannonFiringTime == 0 ? 0 : (float)Tank3D.myCannonFiringTimeTarget / (float)Tank3D.myCannonFiringTime;
 		accuracyMe = (int)(accuracy * accuracyAll);
 		heartMe = int.Parse(HUDController.instance.heart.text);
 		heartAll = HUDController.instance.HeartAll;

@@ -212,6 +212,29 @@ public class GameTests
 		EngineHost.Run(0.5f);
 		Assert.InRange(laser.line.material.color.a, 0f, 0.9f);
 		Assert.True(Game.Until(() => !Game.Shown(laser), 3f));
+
+		// a shell steps one unit a tick whatever the length of the direction it is fired in
+		tank.UseCannon(tank.tankDataModel.cannon);
+		tank.Fire(new Vector3(-3, 0, 0), true);
+		Assert.True(Game.All<ReflectCannon>().Single(Game.Shown).cannonDirect == Vector3.left);
+
+		// an arcing shell ends at a wood box: it flies no further and does not land in a blast
+		foreach (CannonType type in new[] { CannonType.Fly_Cannon, CannonType.Trap_Cannon })
+		{
+			Game.Start("game", () => { UserData.instance.PlayingLevel = 10; UserData.instance.HeavenCannon = UserData.instance.TrapCannon = 5; });
+			Game.Find<SelectItemList>().OnOK();
+			EngineHost.Run(3.6f);
+			tank = (MyTank)Tank3D.myTank;
+			box = Game.Find<WoodBox>();
+			tank.UseCannon(type);
+			tank.Fire(Vector3.right, true, box.transform.position);
+			BaseCannon arc = Game.All<BaseCannon>().Single(c => Game.Shown(c) && c.cannonType == type);
+			Assert.True(Game.Until(() => !box.GetComponent<BoxCollider>().enabled, 2f));
+			Vector3 at = arc.transform.position;
+			EngineHost.Run(0.3f);
+			Assert.True(at == arc.transform.position, type + " flew on");
+			Assert.DoesNotContain(Game.All<TankExploder>(), Game.Shown);
+		}
 	}
 
 	[Fact]

@@ -44,6 +44,17 @@ public class MenuTests
 		EngineHost.Run(1.2f);
 		Assert.False(Game.Shown(hud.selectMissionDialog));
 		Assert.True(Game.Shown(hud.homeButtonField));
+		// a fade still running does not undo a later one of the other way
+		hud.OnPlayButton();
+		EngineHost.Step();
+		hud.OnBackButton();
+		EngineHost.Step();
+		hud.OnOptionButton();
+		EngineHost.Run(1.2f);
+		Assert.True(Game.Shown(hud.backButton));
+		Assert.True(Game.Shown(hud.homeButtonField));
+		hud.OnBackButton();
+		EngineHost.Run(1.2f);
 		hud.OnBackButton();
 		Assert.True(Game.Shown(hud.exitGameScreen));
 		hud.OnBackButton();
