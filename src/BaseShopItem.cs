@@ -35,7 +35,7 @@ public abstract class BaseShopItem : MonoBehaviour {
 			
 			// The key comes from the mission name with underscores removed, lowercased, plus
 			// "_level_x". The level number fills {0}.
-			string level = MonoSingleton<LanguageManager>.instance.GetStringByKey(unlockAtMission.ToString().Replace("_", string.Empty).ToLower() + "_level_x");
+			string level = LanguageManager.instance.GetStringByKey(unlockAtMission.ToString().Replace("_", string.Empty).ToLower() + "_level_x");
 			requiredText.text = string.Format(level, unlockAtLevel.ToString());
 		} else {
 			locked.SetActive(false);

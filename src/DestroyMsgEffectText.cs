@@ -19,7 +19,7 @@ public class DestroyMsgEffectText : MonoBehaviour {
 
 	public void StartEffect(string name)
 	{
-		text.text = string.Format (MonoSingleton<LanguageManager>.instance.GetStringByKey ("destroy_msg"), name);
+		text.text = string.Format (LanguageManager.instance.GetStringByKey ("destroy_msg"), name);
 		text.gameObject.SetActive (true);
 		StopAllCoroutines ();
 		StartCoroutine (_Hide ());

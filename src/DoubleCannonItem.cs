@@ -19,7 +19,7 @@ public class DoubleCannonItem : BaseShopItem {
 			str = "you_have_bullet";
 		}
 		
-		v = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey(str), amount);
+		v = string.Format(LanguageManager.instance.GetStringByKey(str), amount);
 		
 		yourValue.text = v;
 	}
@@ -32,9 +32,9 @@ public class DoubleCannonItem : BaseShopItem {
 			UserData.instance.DoubleCannon += pack;
 			// After a purchase the total is at least the pack size, so the plural key is always
 			// correct here.
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.DoubleCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.DoubleCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Double " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Double " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -43,9 +43,9 @@ public class DoubleCannonItem : BaseShopItem {
 		int pack = 60;
 		BuyCannon (price, () => {
 			UserData.instance.DoubleCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.DoubleCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.DoubleCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Double " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Double " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -54,9 +54,9 @@ public class DoubleCannonItem : BaseShopItem {
 		int pack = 90;
 		BuyCannon (price, () => {
 			UserData.instance.DoubleCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.DoubleCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.DoubleCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Double " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Double " + pack + ", price " + price, "buycannon");
 		});
 	}
 	#endregion

@@ -13,9 +13,9 @@ public class EnergyShieldItem : BaseShopItem {
 	void OnEnable () {
 		int amount = UserData.instance.EnergyShieldSecond;
 		if(amount == 0) {
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("energy_shield_amount"), 0);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("energy_shield_amount"), 0);
 		} else {
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("energy_shield_amount_rich"), amount);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("energy_shield_amount_rich"), amount);
 		}
 	}
 
@@ -33,10 +33,10 @@ public class EnergyShieldItem : BaseShopItem {
 			
 			UserData.instance.EnergyShieldSecond = 5;
 			UserData.instance.GoldBar = bar - 30;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("energy_shield_amount_rich"), 5);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("energy_shield_amount_rich"), 5);
 			HUDMenuController.instance.UpdateGoldBar();
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Shield 5", "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Shield 5", "buycannon");
 		}
 	}
 	
@@ -51,10 +51,10 @@ public class EnergyShieldItem : BaseShopItem {
 			
 			UserData.instance.EnergyShieldSecond = 8;
 			UserData.instance.GoldBar = bar - 40;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("energy_shield_amount_rich"), 8);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("energy_shield_amount_rich"), 8);
 			HUDMenuController.instance.UpdateGoldBar();
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Shield 8 ", "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Shield 8 ", "buycannon");
 		}
 	}
 	
@@ -69,10 +69,10 @@ public class EnergyShieldItem : BaseShopItem {
 			
 			UserData.instance.EnergyShieldSecond = 12;
 			UserData.instance.GoldBar = bar - 50;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("energy_shield_amount_rich"), 12);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("energy_shield_amount_rich"), 12);
 			HUDMenuController.instance.UpdateGoldBar();
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Shield 12 ", "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Shield 12 ", "buycannon");
 		}
 	}
 	#endregion

@@ -43,6 +43,6 @@ public class ExtraHealthItem : MonoBehaviour {
 		
 		UpdateButton();
 		
-		MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Extra health", "buycannon");
+		AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Extra health", "buycannon");
 	}
 }

@@ -61,8 +61,8 @@ public class HUDController : MonoBehaviour
             actLevel.transform.localScale = Vector3.one;
 
 
-            MonoSingleton<AnalysticManager>.instance.SendScreenHit("game");
-            MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.Play, mission + " " + level, "play");
+            AnalysticManager.instance.SendScreenHit("game");
+            AnalysticManager.instance.SendEventHit(AnalysticCategory.Play, mission + " " + level, "play");
         }
     }
 

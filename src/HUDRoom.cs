@@ -52,7 +52,7 @@ public class HUDRoom : MonoBehaviour
     // Use this for initialization
     void Start () 
     {
-        MonoSingleton<AnalysticManager>.instance.SendScreenHit("menu_multiplayer");
+        AnalysticManager.instance.SendScreenHit("menu_multiplayer");
         UpdateGoldBar();
         
         tankName.text = PlayerPrefs.GetString("tankname");

@@ -18,7 +18,7 @@ public class HeavenFlyCannonItem : BaseShopItem {
 			str = "you_have_bullet";
 		}
 		
-		v = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey(str), amount);
+		v = string.Format(LanguageManager.instance.GetStringByKey(str), amount);
 		
 		yourValue.text = v;
 	}
@@ -29,9 +29,9 @@ public class HeavenFlyCannonItem : BaseShopItem {
 		int pack = 10;
 		BuyCannon (price, () => {
 			UserData.instance.HeavenCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.HeavenCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.HeavenCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Heaven " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Heaven " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -40,9 +40,9 @@ public class HeavenFlyCannonItem : BaseShopItem {
 		int pack = 20;
 		BuyCannon (price, () => {
 			UserData.instance.HeavenCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.HeavenCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.HeavenCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Heaven " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Heaven " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -51,9 +51,9 @@ public class HeavenFlyCannonItem : BaseShopItem {
 		int pack = 30;
 		BuyCannon (price, () => {
 			UserData.instance.HeavenCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.HeavenCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.HeavenCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Heaven " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Heaven " + pack + ", price " + price, "buycannon");
 		});
 	}
 	#endregion

@@ -44,6 +44,6 @@ public class IncreasingSpeedItem : MonoBehaviour {
 		
 		UpdateButton();
 		
-		MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Increase Speed", "buycannon");
+		AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Increase Speed", "buycannon");
 	}
 }

@@ -19,7 +19,7 @@ public class LaserCannonItem : BaseShopItem {
 			str = "you_have_bullet";
 		}
 		
-		v = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey(str), amount);
+		v = string.Format(LanguageManager.instance.GetStringByKey(str), amount);
 		
 		yourValue.text = v;
 	}
@@ -30,9 +30,9 @@ public class LaserCannonItem : BaseShopItem {
 		int pack = 15;
 		BuyCannon (price, () => {
 			UserData.instance.LaserCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.LaserCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.LaserCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Laser " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Laser " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -41,9 +41,9 @@ public class LaserCannonItem : BaseShopItem {
 		int pack = 30;
 		BuyCannon (price, () => {
 			UserData.instance.LaserCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.LaserCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.LaserCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Laser " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Laser " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -52,9 +52,9 @@ public class LaserCannonItem : BaseShopItem {
 		int pack = 45;
 		BuyCannon (price, () => {
 			UserData.instance.LaserCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.LaserCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.LaserCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Laser " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Laser " + pack + ", price " + price, "buycannon");
 		});
 	}
 	#endregion

@@ -42,7 +42,7 @@ public class ModelProperties : MonoBehaviour
         cDamage = tankModel.damage;
         tankName.text = tankModel.name;
         // The name is lowercased then title-cased, e.g. "HEAVY CANNON" becomes "Heavy Cannon".
-        cannonName.text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(MonoSingleton<LanguageManager>.instance.GetStringByKey(tankModel.cannon.ToString().ToLower()).ToLower());
+        cannonName.text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(LanguageManager.instance.GetStringByKey(tankModel.cannon.ToString().ToLower()).ToLower());
         // Cannon images are indexed by tankId-1, so tankId starts at 1.
         cannon.sprite = ShopController.instance.cannonImg[tankModel.tankId - 1];
         purchaseButton.UpdateButton();

@@ -89,7 +89,7 @@ public class ModelPurchaseButton : MonoBehaviour
 			{
 			case MyTankType.MyTank_AgileTank:
 			{
-				MonoSingleton<BillingManager>.instance.Purchase(PackageType.AgileTank, (bool success) => {
+				BillingManager.instance.Purchase(PackageType.AgileTank, (bool success) => {
 					if(success)
 					{
 						_UpdateButton();
@@ -103,7 +103,7 @@ public class ModelPurchaseButton : MonoBehaviour
 			}break;
 			case MyTankType.MyTank_PrismTank:
 			{
-				MonoSingleton<BillingManager>.instance.Purchase(PackageType.PrismTank, (bool success) => {
+				BillingManager.instance.Purchase(PackageType.PrismTank, (bool success) => {
 					if(success)
 					{
 						_UpdateButton();
@@ -117,7 +117,7 @@ public class ModelPurchaseButton : MonoBehaviour
 			}break;
 			case MyTankType.MyTank_GiantTank:
 			{
-				MonoSingleton<BillingManager>.instance.Purchase(PackageType.GiantTank, (bool success) => {
+				BillingManager.instance.Purchase(PackageType.GiantTank, (bool success) => {
 					if(success)
 					{
 						_UpdateButton();
@@ -131,7 +131,7 @@ public class ModelPurchaseButton : MonoBehaviour
 			}break;
 			case MyTankType.MyTank_SupperTank:
 			{
-				MonoSingleton<BillingManager>.instance.Purchase(PackageType.SuperTank, (bool success) => {
+				BillingManager.instance.Purchase(PackageType.SuperTank, (bool success) => {
 					if(success)
 					{
 						_UpdateButton();

@@ -18,7 +18,7 @@ public class MultipleCannonItem : BaseShopItem {
 			str = "you_have_bullet";
 		}
 		
-		v = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey(str), amount);
+		v = string.Format(LanguageManager.instance.GetStringByKey(str), amount);
 		
 		yourValue.text = v;
 	}
@@ -29,9 +29,9 @@ public class MultipleCannonItem : BaseShopItem {
 		int pack = 25;
 		BuyCannon (price, () => {
 			UserData.instance.MultipleCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.MultipleCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.MultipleCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Multiple " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Multiple " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -40,9 +40,9 @@ public class MultipleCannonItem : BaseShopItem {
 		int pack = 50;
 		BuyCannon (price, () => {
 			UserData.instance.MultipleCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.MultipleCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.MultipleCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Multiple " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Multiple " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -51,9 +51,9 @@ public class MultipleCannonItem : BaseShopItem {
 		int pack = 75;
 		BuyCannon (price, () => {
 			UserData.instance.MultipleCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.MultipleCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.MultipleCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Multiple " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Multiple " + pack + ", price " + price, "buycannon");
 		});
 	}
 	#endregion

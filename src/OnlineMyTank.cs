@@ -137,7 +137,7 @@ public class OnlineMyTank : MyTank
             gameObject.SetActive(false);
 
             RebornEffectText.instance.StartEffect();
-            MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.Online, "Death", "Death");
+            AnalysticManager.instance.SendEventHit(AnalysticCategory.Online, "Death", "Death");
         }
         
         // Only one kill message is shown per frame; if several kills arrive together, the counter

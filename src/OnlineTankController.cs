@@ -70,10 +70,10 @@ public class OnlineTankController : BaseTank
             this.StopMove();
             gameObject.SetActive(false);
 
-            string msgStr = "[<b>" + TankOnline.instance.GetTankerById(this.onlineData.lastDestroyerId).playerName + "</b>] <color=\"red\"> " + MonoSingleton<LanguageManager>.instance.GetStringByKey("kill").ToLower() + " </color>[<b>" + this.onlineData.playerName + "</b>]";
+            string msgStr = "[<b>" + TankOnline.instance.GetTankerById(this.onlineData.lastDestroyerId).playerName + "</b>] <color=\"red\"> " + LanguageManager.instance.GetStringByKey("kill").ToLower() + " </color>[<b>" + this.onlineData.playerName + "</b>]";
 
             GameMsgText.instance.PushMsg(msgStr);
-            MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.Online, "Kill", "Kill");
+            AnalysticManager.instance.SendEventHit(AnalysticCategory.Online, "Kill", "Kill");
         }
 	}
 

@@ -18,7 +18,7 @@ public class RateDialog : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.Rate, "rating dialog", "rating");
+        AnalysticManager.instance.SendEventHit(AnalysticCategory.Rate, "rating dialog", "rating");
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public class RateDialog : MonoBehaviour
         // Stores the same "neverRating" flag as OnNever, so a player who went to rate is treated
         // like one who opted out.
         PlayerPrefs.SetInt("neverRating", 1);
-        MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.Rate, "go to rate", "rating");
+        AnalysticManager.instance.SendEventHit(AnalysticCategory.Rate, "go to rate", "rating");
         gameObject.SetActive(false);
     }
 
@@ -65,7 +65,7 @@ public class RateDialog : MonoBehaviour
         {
             callback();
         }
-        MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.Rate, "dont rate", "rating");
+        AnalysticManager.instance.SendEventHit(AnalysticCategory.Rate, "dont rate", "rating");
         gameObject.SetActive(false);
     }
 
@@ -76,7 +76,7 @@ public class RateDialog : MonoBehaviour
             callback();
         }
         PlayerPrefs.SetInt("neverRating", 1);
-        MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.Rate, "never rate", "rating");
+        AnalysticManager.instance.SendEventHit(AnalysticCategory.Rate, "never rate", "rating");
         gameObject.SetActive(false);
     }
 }

@@ -19,7 +19,7 @@ public class ReflectX2Item : BaseShopItem {
 			str = "you_have_bullet";
 		}
 		
-		v = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey(str), amount);
+		v = string.Format(LanguageManager.instance.GetStringByKey(str), amount);
 		
 		yourValue.text = v;
 	}
@@ -30,9 +30,9 @@ public class ReflectX2Item : BaseShopItem {
 		int pack = 30;
 		BuyCannon (price, () => {
 			UserData.instance.ReflectX2Amount += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.ReflectX2Amount);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.ReflectX2Amount);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "ReflectX2 " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "ReflectX2 " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -41,9 +41,9 @@ public class ReflectX2Item : BaseShopItem {
 		int pack = 60;
 		BuyCannon (price, () => {
 			UserData.instance.ReflectX2Amount += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.ReflectX2Amount);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.ReflectX2Amount);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "ReflectX2 " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "ReflectX2 " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -52,9 +52,9 @@ public class ReflectX2Item : BaseShopItem {
 		int pack = 90;
 		BuyCannon (price, () => {
 			UserData.instance.ReflectX2Amount += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.ReflectX2Amount);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.ReflectX2Amount);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "ReflectX2 " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "ReflectX2 " + pack + ", price " + price, "buycannon");
 		});
 	}
 	#endregion

@@ -19,8 +19,8 @@ public class SaveLifeDialog : MonoBehaviour {
 	private void OnEnable()
 	{
 		price.text = GetPrice().ToString();
-		videoButton.interactable = MonoSingleton<AdController>.instance.IsUnityRewardedVideoReady();
-		MonoSingleton<AdController>.instance.ShowBanner();
+		videoButton.interactable = AdController.instance.IsUnityRewardedVideoReady();
+		AdController.instance.ShowBanner();
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ public class SaveLifeDialog : MonoBehaviour {
 			SaveTank();
 			// Raises the next price: after one continue it costs 20, then 30.
 			saveTime++;
-			MonoSingleton<AdController>.instance.HideBanner();
+			AdController.instance.HideBanner();
 			gameObject.SetActive(false);
 			Tank3D.isPause = false;
 			// A win that was pending when the tank died is shown once play resumes.
@@ -97,11 +97,11 @@ public class SaveLifeDialog : MonoBehaviour {
 	/// </summary>
 	public void OnPlayOnByVideo()
 	{
-		MonoSingleton<AdController>.instance.ShowUnityRewardedVideo((bool result) => {
+		AdController.instance.ShowUnityRewardedVideo((bool result) => {
 			if(result)
 			{
 				SaveTank(false);
-				MonoSingleton<AdController>.instance.HideBanner();
+				AdController.instance.HideBanner();
 				gameObject.SetActive(false);
 				Tank3D.isPause = false;
 				if(HUDController.instance.isWin)

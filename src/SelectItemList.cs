@@ -36,7 +36,7 @@ public class SelectItemList : MonoBehaviour {
 	}
 
 	void OnEnable () {
-		levelName.text = MonoSingleton<LanguageManager>.instance.GetStringByKey(UserData.instance.PlayingMission.Replace("_", string.Empty).ToLower()) + ": " + MonoSingleton<LanguageManager>.instance.GetStringByKey("level") + " " + UserData.instance.PlayingLevel.ToString();
+		levelName.text = LanguageManager.instance.GetStringByKey(UserData.instance.PlayingMission.Replace("_", string.Empty).ToLower()) + ": " + LanguageManager.instance.GetStringByKey("level") + " " + UserData.instance.PlayingLevel.ToString();
 
 		// Slots are cleaned before cards are built, so a saved slot naming a weapon with no ammo
 		// left is emptied and does not fill a HUD slot.

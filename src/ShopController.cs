@@ -85,7 +85,7 @@ public class ShopController : MonoBehaviour {
 	public void OnRestorePurchaseButton()
 	{
 		purchaseScreen.ShowScreen();
-		MonoSingleton<BillingManager>.instance.RestorePurchase((bool success)=>{
+		BillingManager.instance.RestorePurchase((bool success)=>{
 			if(success)
 			{
 				SceneManager.instance.LoadScene(SceneName.shop);

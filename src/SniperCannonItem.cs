@@ -20,7 +20,7 @@ public class SniperCannonItem : BaseShopItem {
 			str = "you_have_bullet";
 		}
 		
-		v = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey(str), amount);
+		v = string.Format(LanguageManager.instance.GetStringByKey(str), amount);
 		
 		yourValue.text = v;
 	}
@@ -31,9 +31,9 @@ public class SniperCannonItem : BaseShopItem {
 		int pack = 24;
 		BuyCannon (price, () => {
 			UserData.instance.FollowCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.FollowCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.FollowCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Sniper " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Sniper " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -42,9 +42,9 @@ public class SniperCannonItem : BaseShopItem {
 		int pack = 48;
 		BuyCannon (price, () => {
 			UserData.instance.FollowCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.FollowCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.FollowCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Sniper " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Sniper " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -53,9 +53,9 @@ public class SniperCannonItem : BaseShopItem {
 		int pack = 72;
 		BuyCannon (price, () => {
 			UserData.instance.FollowCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.FollowCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.FollowCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Sniper " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Sniper " + pack + ", price " + price, "buycannon");
 		});
 	}
 	#endregion

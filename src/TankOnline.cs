@@ -47,7 +47,7 @@ public class TankOnline : INetworkDelegate
         // "0" stays the locale until the GetLocale callback returns; player info sent before then
         // carries "0".
         this.currentLocale = "0";
-        MonoSingleton<APIService>.instance.GetLocale((string ccode) =>
+        APIService.instance.GetLocale((string ccode) =>
         {
             this.currentLocale = ccode;
         });

@@ -19,7 +19,7 @@ public class TrapCannonItem : BaseShopItem {
 			str = "you_have_bullet";
 		}
 		
-		v = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey(str), amount);
+		v = string.Format(LanguageManager.instance.GetStringByKey(str), amount);
 		
 		yourValue.text = v;
 	}
@@ -30,9 +30,9 @@ public class TrapCannonItem : BaseShopItem {
 		int pack = 10;
 		BuyCannon (price, () => {
 			UserData.instance.TrapCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.TrapCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.TrapCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Trap " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Trap " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -41,9 +41,9 @@ public class TrapCannonItem : BaseShopItem {
 		int pack = 20;
 		BuyCannon (price, () => {
 			UserData.instance.TrapCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.TrapCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.TrapCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Trap " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Trap " + pack + ", price " + price, "buycannon");
 		});
 	}
 	
@@ -52,9 +52,9 @@ public class TrapCannonItem : BaseShopItem {
 		int pack = 30;
 		BuyCannon (price, () => {
 			UserData.instance.TrapCannon += pack;
-			yourValue.text = string.Format(MonoSingleton<LanguageManager>.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.TrapCannon);
+			yourValue.text = string.Format(LanguageManager.instance.GetStringByKey("you_have_bullet_rich"), UserData.instance.TrapCannon);
 			
-			MonoSingleton<AnalysticManager>.instance.SendEventHit (AnalysticCategory.BuyCannon, "Trap " + pack + ", price " + price, "buycannon");
+			AnalysticManager.instance.SendEventHit (AnalysticCategory.BuyCannon, "Trap " + pack + ", price " + price, "buycannon");
 		});
 	}
 	#endregion

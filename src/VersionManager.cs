@@ -16,7 +16,7 @@ public class VersionManager : MonoBehaviour {
 	}
 
 	void Start () {
-		MonoSingleton<APIService>.instance.GetRemoteVersion (delegate(int version) {
+		APIService.instance.GetRemoteVersion (delegate(int version) {
 			hasNewVersion = version > currentVersion;
 		});
 	}

@@ -52,14 +52,14 @@ public class WinDialog : MonoBehaviour {
 
 		StartCoroutine(_EffectRunScore());
 
-		MonoSingleton<AnalysticManager>.instance.SendEventHit(AnalysticCategory.ResultGame, (isLost ? "Lost " : "Win ") + " " +UserData.instance.PlayingMission+ " " +UserData.instance.PlayingLevel, "win");
+		AnalysticManager.instance.SendEventHit(AnalysticCategory.ResultGame, (isLost ? "Lost " : "Win ") + " " +UserData.instance.PlayingMission+ " " +UserData.instance.PlayingLevel, "win");
 
-		MonoSingleton<AdController>.instance.ShowBanner();
+		AdController.instance.ShowBanner();
 	}
 
 	private void OnDisable()
 	{
-		MonoSingleton<AdController>.instance.HideBanner();
+		AdController.instance.HideBanner();
 	}
 
 	private IEnumerator _EffectRunScore()
@@ -182,8 +182,8 @@ public class WinDialog : MonoBehaviour {
 			// value.
 			UserData.instance.SetMissionData(tt, rank + 1);
 			//save completed data
-			MonoSingleton<GameServiceManager>.instance.SubmitTopScore(UserData.instance.GetTotalScore());
-			MonoSingleton<GameServiceManager>.instance.SubmitTopGoldMedal(UserData.instance.GetTotalGoldMedal());
+			GameServiceManager.instance.SubmitTopScore(UserData.instance.GetTotalScore());
+			GameServiceManager.instance.SubmitTopGoldMedal(UserData.instance.GetTotalGoldMedal());
 			
 			
 			buttonField.SetActive(true);
