@@ -48,7 +48,7 @@ public class GameNetworkListener : MonoBehaviour
         if (tanker != null)
         {
             tanker.wasRendered = true;
-            GameObject obj = (GameObject)Instantiate(tankPrefab);
+            GameObject obj = Instantiate(tankPrefab);
             obj.transform.position = new Vector3(tanker.xAxis, 0, tanker.zAxis);
             OnlineTankController tank = obj.GetComponent<OnlineTankController>();
             tank.onlineData = tanker;

@@ -64,7 +64,7 @@ public class Localization : MonoBehaviour {
 	{
 		if(lang == string.Empty)
 		{
-			lang = LanguageManager.instance.CurrentLanguage.ToString ();
+			lang = LanguageManager.instance.CurrentLanguage;
 		}
 
 		string value = LanguageManager.instance.langResource [key] [lang].Value;

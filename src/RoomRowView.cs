@@ -36,7 +36,7 @@ public class RoomRowView : MonoBehaviour
             if(shown.Contains(room))
                 continue;
 
-            GameObject obj = (GameObject)Instantiate(prototype.gameObject);
+            GameObject obj = Instantiate(prototype.gameObject);
             obj.transform.parent = prototype.transform.parent;
             obj.transform.localScale = Vector3.one;
             obj.SetActive(true);

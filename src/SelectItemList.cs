@@ -95,7 +95,7 @@ public class SelectItemList : MonoBehaviour {
 	/// depend on that.
 	/// </summary>
 	private void CreateItem(ItemId id, Sprite sprite, int amount) {
-		GameObject obj = Instantiate(prototypeItem.gameObject) as GameObject;
+		GameObject obj = Instantiate(prototypeItem.gameObject);
 		obj.transform.parent = transform;
 		obj.transform.localScale = Vector3.one;
 		SelectItem item = obj.GetComponent<SelectItem>();
@@ -108,7 +108,7 @@ public class SelectItemList : MonoBehaviour {
 		
 		list.Add(item);
 		
-		GameObject obj2 = Instantiate(prototypeItem.gameObject) as GameObject;
+		GameObject obj2 = Instantiate(prototypeItem.gameObject);
 		obj2.transform.parent = inventory;
 		obj2.transform.localScale = Vector3.one;
 		SelectItem item2 = obj2.GetComponent<SelectItem>();

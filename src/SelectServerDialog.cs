@@ -104,7 +104,7 @@ public class SelectServerDialog : MonoBehaviour
 
     void RenderServer(JSONNode node)
     {
-        GameObject obj = (GameObject)Instantiate(prototype.gameObject);
+        GameObject obj = Instantiate(prototype.gameObject);
         obj.transform.parent = prototype.transform.parent;
         obj.transform.localScale = Vector3.one;
 
