@@ -76,7 +76,7 @@ public class BattleList : MonoBehaviour
         {
             if (this.transform.localPosition.x < targetX)
             {
-                if(Mathf.Abs(targetX - this.transform.localPosition.x) >= 750/2)
+                if(Mathf.Abs(targetX - this.transform.localPosition.x) >= threshold/2)
                 {
                     this.GoToPage(CurrentPage + 1);
                     
@@ -84,7 +84,7 @@ public class BattleList : MonoBehaviour
             }
             else if (this.transform.localPosition.x > targetX)
             {
-                if (Mathf.Abs(this.transform.localPosition.x - targetX) >= 750/2)
+                if (Mathf.Abs(this.transform.localPosition.x - targetX) >= threshold/2)
                 {
                     this.GoToPage(CurrentPage - 1);
                 }

@@ -36,8 +36,9 @@ public class LaserTower : Tower
             RaycastHit hit;
             if(Physics.Raycast(this.cannonPart.transform.position, direction, out hit, 2000f, layerInt))
             {
-                // Random.Range(0, 100) is always below 100, so this test depends only on the tag.
-                if (hit.collider.tag == "MyTank" && Random.Range(0, 100) < 100)
+                // Random.Range(0, FIRE_RATE) is always below FIRE_RATE, so this test depends only on
+                // the tag.
+                if (hit.collider.tag == "MyTank" && Random.Range(0, FIRE_RATE) < FIRE_RATE)
                 {
                     IsWaitToFire = true;
                     Fire(direction.normalized);

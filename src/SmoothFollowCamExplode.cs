@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Same behaviour as SmoothFollowCam, with the lerp rate written inline as 0.9.
+/// Same behaviour as SmoothFollowCam, at its lerp rate SmoothFollowCam.DAM.
 /// </summary>
 public class SmoothFollowCamExplode : MonoBehaviour
 {
@@ -66,8 +66,8 @@ public class SmoothFollowCamExplode : MonoBehaviour
             pos.z = edgeTop;
         }
 
-        float x = Mathf.Lerp(transform.position.x, pos.x, 0.9f * Time.deltaTime);
-        float z = Mathf.Lerp(transform.position.z, pos.z, 0.9f * Time.deltaTime);
+        float x = Mathf.Lerp(transform.position.x, pos.x, SmoothFollowCam.DAM * Time.deltaTime);
+        float z = Mathf.Lerp(transform.position.z, pos.z, SmoothFollowCam.DAM * Time.deltaTime);
 
         transform.position = new Vector3(x, height, z);
 
