@@ -17,7 +17,7 @@ public class CannonFire : MonoBehaviour
 
 	IEnumerator _WaitToDeSpawnFireEffect () {
 		yield return new WaitForSeconds(0.2f);
-		SpawnPool Pools = PoolManager.Pools["Cannon"];
-		Pools.Despawn(this.gameObject.transform);
+		SpawnPool pool = PoolManager.Pools["Cannon"];
+		pool.Despawn(this.gameObject.transform);
 	}
 }

@@ -26,7 +26,7 @@ public class CannonFireEnd : MonoBehaviour
 	/// </summary>
 	IEnumerator _WaitToDeSpawnFireEffectEnd () {
 		yield return new WaitForSeconds(1f);
-        SpawnPool Pools = PoolManager.Pools["Cannon"];
-        Pools.Despawn(this.gameObject.transform);
+        SpawnPool pool = PoolManager.Pools["Cannon"];
+        pool.Despawn(this.gameObject.transform);
 	}
 }

@@ -207,8 +207,8 @@ public abstract class BaseCannon : MonoBehaviour
         {
             effName = "TankExplode";
         }
-        Transform fend = pool.Spawn(effName);
-        fend.position = this.transform.position;
+        Transform end = pool.Spawn(effName);
+        end.position = this.transform.position;
         pool.Despawn(this.transform);
 
         this.OnAfterCannonHit();
@@ -524,8 +524,8 @@ public class FollowCannon : DefaultCannon
         yield return new WaitForSeconds(cannonData.followTime);
 
         SpawnPool pool = PoolManager.Pools["Cannon"];
-        Transform fend = pool.Spawn("CannonFireEndEffect");
-        fend.position = this.transform.position;
+        Transform end = pool.Spawn("CannonFireEndEffect");
+        end.position = this.transform.position;
         pool.Despawn(this.transform);
         this.Reset();
     }

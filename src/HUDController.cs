@@ -104,12 +104,12 @@ public class HUDController : MonoBehaviour
         // The desktop help is shown once, after which isHelp is stored as 0.
         if(Application.platform == RuntimePlatform.OSXPlayer && PlayerPrefs.GetInt("isHelp", 1) == 1)
         {
-            GameObject helpdktop = Instantiate(Resources.Load("Prefabs/UI/HelpDesktopDialog")) as GameObject;
-            if(helpdktop != null)
+            GameObject helpDesktop = Instantiate(Resources.Load("Prefabs/UI/HelpDesktopDialog")) as GameObject;
+            if(helpDesktop != null)
             {
-                helpdktop.transform.parent = this.transform;
-                helpdktop.transform.localScale = Vector3.one;
-                helpdktop.transform.localPosition = Vector3.zero;
+                helpDesktop.transform.parent = this.transform;
+                helpDesktop.transform.localScale = Vector3.one;
+                helpDesktop.transform.localPosition = Vector3.zero;
 
                 PlayerPrefs.SetInt("isHelp", 0);
             }

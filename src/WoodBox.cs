@@ -19,8 +19,8 @@ public class WoodBox : MonoBehaviour
         if (amo - damage <= 0)
         {
             var pool = PathologicalGames.PoolManager.Pools["Cannon"];
-            var bulletObject = pool.Spawn("FireEffect");
-            bulletObject.position = new Vector3(box.transform.position.x, 4, box.transform.position.z);
+            var fireEffect = pool.Spawn("FireEffect");
+            fireEffect.position = new Vector3(box.transform.position.x, 4, box.transform.position.z);
             this.box.SetActive(false);
             this.particle.SetActive(true);
             GetComponent<BoxCollider>().enabled = false;
