@@ -70,8 +70,8 @@ public class WinDialog : MonoBehaviour {
 		accuracy.text = "0 / " + accuracyAll;
 		health.text = "0 / 1000";
 		// Health is shown on a fixed 1000 scale, so the grand total is score + accuracy + 1000.
-		int ttAll = scoreAll + accuracyAll + 1000;
-		total.text = "0 / " + ttAll;
+		int totalAll = scoreAll + accuracyAll + 1000;
+		total.text = "0 / " + totalAll;
 
 		int i = 0;
 		// Each counter counts up in about 50 steps. If a value is below 50 the step falls back, so
@@ -126,18 +126,18 @@ public class WinDialog : MonoBehaviour {
 		}
 
 		i = 0;
-		int tt = heartTo + accuracyMe + scoreMe;
-		step = tt /50;
+		int totalMe = heartTo + accuracyMe + scoreMe;
+		step = totalMe /50;
 		if(step == 0)
 			step = 2;
-		while(i<tt)
+		while(i<totalMe)
 		{
 			i += step;
-			if(i > tt)
+			if(i > totalMe)
 			{
-				i = tt;
+				i = totalMe;
 			}
-			total.text = i + " / " + ttAll;
+			total.text = i + " / " + totalAll;
 			yield return new WaitForSeconds(0.01f);
 		}
 
@@ -146,15 +146,15 @@ public class WinDialog : MonoBehaviour {
 			//biểu diễn sao vào = mức độ hoàn thành
 			yield return new WaitForSeconds(0.5f);
 			//xac nhan cho 1 sao
-			int tuyen = ttAll/10;
+			int tenth = totalAll/10;
 			int rank = 0;
 			//xac nhan cho 2 sao
-			if(tt > (tuyen * 5))
+			if(totalMe > (tenth * 5))
 			{
 				rank = 1;
 			}
 			//xac nhan cho 3 sao
-			if(tt > (tuyen * 8))
+			if(totalMe > (tenth * 8))
 			{
 				rank = 2;
 			}
@@ -180,7 +180,7 @@ public class WinDialog : MonoBehaviour {
 			
 			// Stored medal is rank+1, so it runs 1..3. LevelItem indexes medals with this stored
 			// value.
-			UserData.instance.SetMissionData(tt, rank + 1);
+			UserData.instance.SetMissionData(totalMe, rank + 1);
 			//save completed data
 			GameServiceManager.instance.SubmitTopScore(UserData.instance.GetTotalScore());
 			GameServiceManager.instance.SubmitTopGoldMedal(UserData.instance.GetTotalGoldMedal());
