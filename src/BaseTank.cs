@@ -207,9 +207,9 @@ public abstract class BaseTank : MonoBehaviour
         {
             cannonPart.transform.localPosition = -direct * 3; //Push cannon a bit to body of tank for making "fire effect" like in real
         }
-		SpawnPool cannonControl = PoolManager.Pools["Cannon"];
+		SpawnPool pool = PoolManager.Pools["Cannon"];
 		//Create fire effect
-		Transform tf = cannonControl.Spawn("FireEffect");
+		Transform tf = pool.Spawn("FireEffect");
 		CannonFire cf = tf.GetComponent<CannonFire>();
 		if (cf != null)
 		{
@@ -223,34 +223,34 @@ public abstract class BaseTank : MonoBehaviour
 		tf.position = new Vector3(fireLight.transform.position.x, 4.62f, fireLight.transform.position.z);
 		//Create cannon bullet
 		
-		Transform tf2 = cannonControl.Spawn(cannonType.ToString());
-		tf2.position = new Vector3(muzzlePart.transform.position.x, 4.62f, muzzlePart.transform.position.z);
+		Transform bullet = pool.Spawn(cannonType.ToString());
+		bullet.position = new Vector3(muzzlePart.transform.position.x, 4.62f, muzzlePart.transform.position.z);
 		//Set owner
-		BaseCannon baseCannonCh = tf2.GetComponent<BaseCannon>();
-		baseCannonCh.UpdateColorTrail(cannonTrailColor);
-		baseCannonCh.isMyCannon = isMe;
+		BaseCannon cannon = bullet.GetComponent<BaseCannon>();
+		cannon.UpdateColorTrail(cannonTrailColor);
+		cannon.isMyCannon = isMe;
 		
 		if (!isMe)
 		{
 			// The layer tells the shot's owner apart. IntelliTank dodges only "MyCannon" shots,
 			// and MyTank takes trap damage only from "ItsCannon".
-			tf2.gameObject.layer = LayerMask.NameToLayer("ItsCannon");
+			bullet.gameObject.layer = LayerMask.NameToLayer("ItsCannon");
 		}
 		else
 		{
-			tf2.gameObject.layer = LayerMask.NameToLayer("MyCannon");
+			bullet.gameObject.layer = LayerMask.NameToLayer("MyCannon");
 			Tank3D.myCannonFiringTime++;
 		}
-		baseCannonCh.firerId = firerId;
+		cannon.firerId = firerId;
 		//Call fire with direct
 		if (cannonType == CannonType.Fly_Cannon || cannonType == CannonType.Trap_Cannon)
 		{
 			
-			baseCannonCh.FireTarget(targetPoint);
+			cannon.FireTarget(targetPoint);
 		}
 		else
 		{
-			baseCannonCh.Fire(direct);
+			cannon.Fire(direct);
 		}
 		
 		// A coroutine cannot start on an inactive object. If the tank is inactive, the slot below
@@ -359,7 +359,7 @@ public abstract class BaseTank : MonoBehaviour
         if (heart > damage)
         {
             heart -= damage;
-            SpawnPool cannonControl = PoolManager.Pools["Cannon"];
+            SpawnPool pool = PoolManager.Pools["Cannon"];
             string effectName = string.Empty;
             if (cannon == CannonType.Fly_Cannon || cannon == CannonType.Trap_Cannon)
             {
@@ -372,7 +372,7 @@ public abstract class BaseTank : MonoBehaviour
                 effectName = "CannonFireEndEffect";
             }
 
-            Transform tf = cannonControl.Spawn(effectName);
+            Transform tf = pool.Spawn(effectName);
             tf.position = point;
 
             if (this.tag == "MyTank")
@@ -390,9 +390,9 @@ public abstract class BaseTank : MonoBehaviour
         {
             //Explode, destroy the tank
             SmoothFollowCam.instance.VibrateCamera(1);
-            SpawnPool cannonControl = PoolManager.Pools["Cannon"];
+            SpawnPool pool = PoolManager.Pools["Cannon"];
             //Call particle destroy
-            Transform tf = cannonControl.Spawn("TankExplode");
+            Transform tf = pool.Spawn("TankExplode");
             tf.transform.position = new Vector3(transform.position.x,0,transform.position.z);
             StopMove(); //Must call this - Stop move when destroy - This tank will be can revive when Special Heart activate
 

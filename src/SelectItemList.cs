@@ -108,26 +108,26 @@ public class SelectItemList : MonoBehaviour {
 		
 		list.Add(item);
 		
-		GameObject obj2 = Instantiate(prototypeItem.gameObject);
-		obj2.transform.parent = inventory;
-		obj2.transform.localScale = Vector3.one;
-		SelectItem item2 = obj2.GetComponent<SelectItem>();
-		item2.selectItemList = this;
-		item2.IsInInventory = true;
-		item2.index = listInventory.Count;
-		item2.id = id;
-		item2.icon.sprite = sprite;
-		item2.amount.text = amount.ToString();
+		GameObject inventoryObj = Instantiate(prototypeItem.gameObject);
+		inventoryObj.transform.parent = inventory;
+		inventoryObj.transform.localScale = Vector3.one;
+		SelectItem inventoryItem = inventoryObj.GetComponent<SelectItem>();
+		inventoryItem.selectItemList = this;
+		inventoryItem.IsInInventory = true;
+		inventoryItem.index = listInventory.Count;
+		inventoryItem.id = id;
+		inventoryItem.icon.sprite = sprite;
+		inventoryItem.amount.text = amount.ToString();
 		
-		listInventory.Add(item2);
+		listInventory.Add(inventoryItem);
 
 		// A weapon already saved in a slot starts on the inventory side and lights its HUD slot.
 		// Only the first matching slot is filled if the same id is saved in more than one.
 		if(UserData.instance.Slot1 == id.ToString() || UserData.instance.Slot2 == id.ToString() || UserData.instance.Slot3 == id.ToString()) {
-			obj2.SetActive (true);
+			inventoryObj.SetActive (true);
 			obj.SetActive (false);
 			
-			inventorySelect.Add (item2);
+			inventorySelect.Add (inventoryItem);
 			
 			if(UserData.instance.Slot1 == id.ToString()) {
 				HUDController.instance.slot1.sprite = sprite;
@@ -141,7 +141,7 @@ public class SelectItemList : MonoBehaviour {
 			}
 			
 		} else {
-			obj2.SetActive (false);
+			inventoryObj.SetActive (false);
 			obj.SetActive (true);
 		}
 	}
