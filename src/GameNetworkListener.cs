@@ -44,7 +44,7 @@ public class GameNetworkListener : MonoBehaviour
             myTank.SpawnAndStartGame();
         }
 
-        OnlineTanker tanker = online.GetNearestTankThatIsNotRendered();
+        OnlineTanker tanker = online.GetFirstTankThatIsNotRendered();
         if (tanker != null)
         {
             tanker.wasRendered = true;

@@ -264,10 +264,9 @@ public class TankOnline : INetworkDelegate
     }
 
     /// <summary>
-    /// Returns the first tank in list order with wasRendered false, not the closest in space; null
-    /// when all are rendered.
+    /// Returns the first tank in list order with wasRendered false; null when all are rendered.
     /// </summary>
-    public OnlineTanker GetNearestTankThatIsNotRendered()
+    public OnlineTanker GetFirstTankThatIsNotRendered()
     {
         foreach (OnlineTanker tanker in this.TankList)
         {
