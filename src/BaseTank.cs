@@ -304,19 +304,19 @@ public abstract class BaseTank : MonoBehaviour
 	
 	IEnumerator _WaitToResumeFire (int firePos)
 	{
-		float dela = 0;
+		float delay = 0;
 		
 		if (this.tag == "tank")
 		{
-			dela = cannonData.delayItTank;
+			delay = cannonData.delayItTank;
 		}
 		else
 		{
-			dela = cannonData.delay;
+			delay = cannonData.delay;
 		}
 		// Enemy tanks use delayItTank and the player uses delay, so the same cannon can reload at
 		// different rates.
-		yield return new WaitForSeconds(dela);
+		yield return new WaitForSeconds(delay);
 		
 		firedNumber[firePos] = false;
 	} //fri

@@ -104,9 +104,9 @@ public class PauseDialog : BaseDialog {
 		AudioListener.volume = sound.value;
 	}
 
-	public void OnVibrateChange(bool enab) {
-		UserData.instance.IsVibrated = enab;
-		Tank3D.isVibrate = enab;
+	public void OnVibrateChange(bool isOn) {
+		UserData.instance.IsVibrated = isOn;
+		Tank3D.isVibrate = isOn;
 	}
 	
 	public void OnControlLeft(bool e) {
