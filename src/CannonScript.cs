@@ -45,8 +45,7 @@ public abstract class BaseCannon : MonoBehaviour
         this.isFired = false;
         // Stats are looked up by the enum's name, so every CannonType needs a matching key in
         // Tank3D.allCannonData.
-        CannonData data = Tank3D.allCannonData [cannonType.ToString()];
-		this.cannonData = data;
+        this.cannonData = Tank3D.allCannonData [cannonType.ToString()];
         this.cannonDirect = Vector3.zero;
     }
 
